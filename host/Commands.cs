@@ -1,0 +1,93 @@
+// The player's commands, one a line, as PLAN.md lists them: wait, key, drag, release, click, gui,
+// show, prefs and quit.
+using System;
+using System.Globalization;
+using System.Reflection;
+using UnityEngine;
+
+public static class Commands
+{
+    public static void Run(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#"))
+            return;
+        switch (words[0])
+        {
+            case "wait":
+                Engine.Run(Number(words[1]));
+                break;
+            case "key":
+                Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+                Engine.Step();
+                Engine.Step();
+                break;
+            case "drag":
+                Input.HoldMouse(new Vector2(Number(words[1]), Number(words[2])));
+                Engine.Step();
+                break;
+            case "release":
+                Input.ReleaseMouse();
+                Engine.Step();
+                break;
+            case "click":
+                Click(words[1], words[2], words.Length > 3 ? string.Join(" ", words, 3, words.Length - 3) : null);
+                Engine.Step();
+                break;
+            case "gui":
+                Engine.guiPress = string.Join(" ", words, 1, words.Length - 1);
+                Engine.Step();
+                break;
+            case "prefs":
+                foreach (string pref in PlayerPrefs.Dump())
+                    Console.WriteLine(pref);
+                break;
+            case "quit":
+                Application.Quit();
+                break;
+            default:
+                Console.WriteLine("Unknown command: " + line);
+                break;
+        }
+    }
+
+    static float Number(string text)
+    {
+        return float.Parse(text, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>What a button press does: calls a public method of a component on the named active object.</summary>
+    static void Click(string objectName, string methodName, string arg)
+    {
+        foreach (GameObject go in Engine.Objects)
+        {
+            if (go.name != objectName || !go.activeInHierarchy)
+                continue;
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                MethodInfo m = c.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+                if (m == null)
+                    continue;
+                ParameterInfo[] ps = m.GetParameters();
+                object[] args = new object[ps.Length];
+                for (int i = 0; i < ps.Length; i++)
+                {
+                    if (i == 0 && arg != null)
+                        args[i] = ps[i].ParameterType.IsEnum ? Enum.Parse(ps[i].ParameterType, arg) : Convert.ChangeType(arg, ps[i].ParameterType, CultureInfo.InvariantCulture);
+                    else
+                        args[i] = ps[i].HasDefaultValue ? ps[i].DefaultValue : null;
+                }
+                try
+                {
+                    m.Invoke(m.IsStatic ? null : c, args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Console.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message + Environment.NewLine + e.InnerException.StackTrace);
+                }
+                return;
+            }
+        }
+        Console.WriteLine("No active object " + objectName + " with a method " + methodName);
+    }
+}

@@ -1,0 +1,27 @@
+// Starts the game the way the engine would: loads the PlayerPrefs, registers the scenes, loads
+// NewMain, then runs the player's commands from standard input until quit or the end of input.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string prefsFile = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE")
+            ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "plane-game", "PlayerPrefs.json");
+        PlayerPrefs.Load(prefsFile);
+        Scenes.Register();
+        Engine.LoadScene("NewMain");
+        Engine.Step();
+        string line;
+        while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
+        {
+            Commands.Run(line);
+            PlayerPrefs.Save(prefsFile);
+        }
+        Engine.Quit();
+        PlayerPrefs.Save(prefsFile);
+        return 0;
+    }
+}
