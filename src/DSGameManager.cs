@@ -94,10 +94,10 @@ public class DSGameManager : MonoBehaviour
 	void Update() {
 		if (Input.GetKeyUp (KeyCode.Escape)) {
 			UIMessageBox.ShowDecisionBox(
-				LocalizeHelper.Localize("Are you sure to quit the current game?"),
-				LocalizeHelper.Localize("OK"),
+				StringHelper.Localize("Are you sure to quit the current game?"),
+				StringHelper.Localize("OK"),
 				OnlineGameManager.QuitGame,
-				LocalizeHelper.Localize("Cancel"),
+				StringHelper.Localize("Cancel"),
 				null);
 		}
 	}
@@ -268,7 +268,7 @@ public class DSGameManager : MonoBehaviour
 
 		startTime = Time.time;
 		GameManager.SetStart (true);
-		StateManager.Set (State.Gaming);
+		GameManager.SetState (State.Gaming);
 
 		UIMiddleText.DoHide();
 	}
@@ -337,7 +337,7 @@ public class DSGameManager : MonoBehaviour
 	
 	[RPC]
 	public void RPCSetEndTimer() {
-		StateManager.Set(State.LanGameEnding);
+		GameManager.SetState (State.LanGameEnding);
 		endTime = Time.time;
 	}
 
@@ -356,15 +356,15 @@ public class DSGameManager : MonoBehaviour
 		serverShipItemId = shipId;
 		serverWorldIndex = worldId;
 
-		ShipItem shipItem = ShipDatabase.GetItem (serverShipItemId);
+		FlyerItem shipItem = FlyerDatabase.GetItem (serverShipItemId);
 		if (shipItem == null) {
 			Debug.LogWarning (string.Format ("DSGameManager:OnStartClient - Ship item not found for serverShipItemId={0}",
 			                               serverShipItemId));
 			return;
 		}
-		ShipManager.SetShip (ShipDatabase.GetItem (serverShipItemId), false);
+		FlyerSkinManager.SetCurrentFlyerSkin (FlyerDatabase.GetItem (serverShipItemId), false);
 		if (UnityStandardAssets.Network.LobbyManager.isTVOSConnection) {
-			TVOSClientController.SetShipSprite(ShipManager.currentShipItem.sprite);
+			TVOSClientController.SetShipSprite(FlyerSkinManager.currentFlyerItem.sprite);
 		}
 
 		ExpansionManager.ChangeWorld (serverWorldIndex, false);
@@ -388,7 +388,7 @@ public class DSGameManager : MonoBehaviour
 		// white colour markup.
 		UIBottomText.Set (string.Format(
 			"[FFFFFF]{0}[-]",
-			LocalizeHelper.Localize(txt, i)));
+			StringHelper.Localize(txt, i)));
 	}
 
 	[RPC]
@@ -444,7 +444,7 @@ public class DSGameManager : MonoBehaviour
 			if (gameRoundPlayerCount == 1) {
 				UITopText.Set (string.Format(
 					"[000000]{0}[-]",
-					LocalizeHelper.Localize("Other players will join shortly.")));
+					StringHelper.Localize("Other players will join shortly.")));
 
 				RobotMaker.GenerateSingleGameRobot(3);
 

@@ -223,6 +223,23 @@ public class FlyerItem : DatabaseItem
         PlayerPrefs.SetInt(PREF_CURRENT_FLYER_ID, id);
     }
 
+    public string localizedName
+    {
+        get { return StringHelper.Localize(name); }
+    }
+
+    /// <summary>
+    /// A ship whose object has a ShipCombo can use its combo.
+    /// </summary>
+    public bool isComboAvaliable
+    {
+        get
+        {
+            GameObject prefab = Resources.Load<GameObject>("Prefabs/Ships/" + name);
+            return prefab != null && prefab.GetComponent<ShipCombo>() != null;
+        }
+    }
+
     public override string ToString()
     {
         // Reading hasOwned and sprite here hits PlayerPrefs and Resources, and can log errors.

@@ -126,6 +126,11 @@ public class FlyerSkinManager
 		item.WriteAsCurrentFlyer();
 	}
 
+	public static GameObject InstantiateShip(FlyerItem item)
+	{
+		return GameObject.Instantiate(Resources.Load<GameObject>(SHIP_PREFAB_FILE_LOCATON + item.name));
+	}
+
 	public static void ResetCurrentFlyerSkin()
 	{
 		if (currentFlyerItem != null)

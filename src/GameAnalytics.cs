@@ -6,13 +6,43 @@ using UnityEngine;
 /// </summary>
 public static class GameAnalytics
 {
+    public static void StartGameEvent(string flyerName, int world)
+    {
+        SendEvent("StartGame:World" + world + ":" + flyerName);
+    }
+
     public static void RedeemFlyerSkinEvent(string flyerName)
     {
         SendEvent("RedeemFlyerSkin:" + flyerName);
     }
 
+    public static void SpendCoinsClawMachine(int coins)
+    {
+        SendEvent("SpendCoins:ClawMachine", coins);
+    }
+
+    public static void PlayClawMachineEvent(int coinsLeft)
+    {
+        SendEvent("ClawMachine:Play", coinsLeft);
+    }
+
+    public static void DieEnemyEvent(string world, string enemyName)
+    {
+        SendEvent("Die:" + world + ":Enemy:" + enemyName);
+    }
+
+    public static void DieWeaponEvent(string weaponName)
+    {
+        SendEvent("Die:Weapon:" + weaponName);
+    }
+
     static void SendEvent(string eventId)
     {
         Debug.Log("GameAnalytics: " + eventId);
+    }
+
+    static void SendEvent(string eventId, int value)
+    {
+        Debug.Log("GameAnalytics: " + eventId + " = " + value);
     }
 }

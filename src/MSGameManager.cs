@@ -26,7 +26,7 @@ public class MSGameManager : MonoBehaviour
 		{
 			foreach(var t in MSOnlinePlane.allPlanes)
 			{
-				if(t.myStats == MSOnlinePlane.Status.Victory)
+				if(t.myStats == PlaneStats.Gaming)
 				{
 					return t;
 				}
@@ -95,7 +95,7 @@ public class MSGameManager : MonoBehaviour
 
         if (Network.isServer)
         {
-            serverShipItemId = ShipManager.currentShipItem.id;
+            serverShipItemId = FlyerSkinManager.currentFlyerItem.id;
             serverWorldIndex = ExpansionManager.curActiveWorldIndex;
             RPCSetGameWorld(serverShipItemId, serverWorldIndex);
         }
@@ -218,7 +218,7 @@ public class MSGameManager : MonoBehaviour
         ObjectsGenerator.Reset();
         startTime = Time.time;
 
-        StateManager.Set(State.Gaming);
+        GameManager.SetState (State.Gaming);
 
     }
 
@@ -368,7 +368,7 @@ public class MSGameManager : MonoBehaviour
         serverWorldIndex = worldId;
 
         //Ship
-        ShipItem item = ShipDatabase.GetItem(serverShipItemId);
+        FlyerItem item = FlyerDatabase.GetItem(serverShipItemId);
         // An unknown ship id aborts before the world change and before forwarding to clients.
         if (item == null)
         {
@@ -377,11 +377,11 @@ public class MSGameManager : MonoBehaviour
         }
         else
         {
-            ShipManager.SetShip(ShipDatabase.GetItem(serverShipItemId), false);
+            FlyerSkinManager.SetCurrentFlyerSkin(FlyerDatabase.GetItem(serverShipItemId), false);
 
             if (UnityStandardAssets.Network.LobbyManager.isTVOSConnection)
             {
-                TVOSClientController.SetShipSprite(ShipManager.currentShipItem.sprite);
+                TVOSClientController.SetShipSprite(FlyerSkinManager.currentFlyerItem.sprite);
             }
         }
 

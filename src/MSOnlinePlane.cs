@@ -123,11 +123,11 @@ public class MSOnlinePlane : MonoBehaviour
 		}
 	}
 
-	public ShipItem shipItem {
+	public FlyerItem shipItem {
 		get {
-			ShipItem item = ShipDatabase.GetItem(this.shipId);
+			FlyerItem item = FlyerDatabase.GetItem(this.shipId);
 			if (item == null) {
-				return ShipDatabase.GetItem(3);					
+				return FlyerDatabase.GetItem(3);					
 			}
 			return item;
 		}
@@ -190,13 +190,13 @@ public class MSOnlinePlane : MonoBehaviour
 			return;
 		}
 
-		if (StateManager.Compare (State.Gaming)) {
+		if (GameManager.curState == State.Gaming) {
 			if (Network.isServer) {
 				if (GameManager.isGameStarted) {
-					TokenManager.CheckGenerateTicket (TimeManager.gameTime, true);
-					UIGamePlay.SetScore (TimeManager.gameTime);
+					TokenManager.CheckGenerateTicket (GameManager.gameTime, true);
+					UIGamePlay.SetScore (GameManager.gameTime);
 				} else {
-					UIGamePlay.SetScore (TimeManager.finalGameTime);
+					UIGamePlay.SetScore (GameManager.finalGameTime);
 				}
 			}
 		} else {
@@ -250,12 +250,12 @@ public class MSOnlinePlane : MonoBehaviour
 
 					if (killerPlane == null) {
 						RPCDoDying ();
-						GameAnalyticsManager.DieEnemyEvent (ExpansionManager.curActiveWorld.ToString (), coll.gameObject.name.StripParenthesis ());
+						GameAnalytics.DieEnemyEvent (ExpansionManager.curActiveWorld.ToString (), coll.gameObject.name.StripParenthesis ());
 					} else if (killerPlane != this) {
 						RPCDoDying (true);
 						KilledByOtherPlane (killerPlane);
 						WeaponItem item = WeaponDatabase.GetItem (coll.gameObject.name.StripParenthesis());
-						GameAnalyticsManager.DieWeaponEvent (item == null ? string.Empty : item.name);
+						GameAnalytics.DieWeaponEvent (item == null ? string.Empty : item.name);
 					}
 				} else {
 					if (plane.myStats == PlaneStats.Gaming) {
@@ -311,7 +311,7 @@ public class MSOnlinePlane : MonoBehaviour
 			if (!OnlineGameManager.isOnlineMode) {
 				ScreenshotManager.TakeCameraScreenshot (GameText.endingScreenshotTitle, GameText.endingScreenshotContent, null);
 			}
-			_myNV.RPC ("RPCSetScore", RPCMode.All, TimeManager.finalGameTime);
+			_myNV.RPC ("RPCSetScore", RPCMode.All, GameManager.finalGameTime);
 		}
 
 		_myCollider.enabled = false;
@@ -345,7 +345,7 @@ public class MSOnlinePlane : MonoBehaviour
 		ToggleWeapon (false);
 		ToggleSoulWeapon (false);
 		if (_myNV.isMine) {
-			UIMiddleText.Set (string.Format(TEXT_HEX_BLACK, LocalizeHelper.Localize ("Waiting for other players to finish their last game.")));
+			UIMiddleText.Set (string.Format(TEXT_HEX_BLACK, StringHelper.Localize ("Waiting for other players to finish their last game.")));
 		}
 	}
 
@@ -362,7 +362,7 @@ public class MSOnlinePlane : MonoBehaviour
 	const string TEXT_HEX_BLACK = "[ffffff]{0}[-]";
 
 	public void BroadcastBeKillInfo (MSOnlinePlane killerPlane) {
-		UITopText.SetDuration (LocalizeHelper.Localize ("{0} killed {1}", string.Format (TEXT_HEX_BLUE, killerPlane.playerName), string.Format (TEXT_HEX_RED, playerName)), 2.2f);
+		UITopText.SetDuration (StringHelper.Localize ("{0} killed {1}", string.Format (TEXT_HEX_BLUE, killerPlane.playerName), string.Format (TEXT_HEX_RED, playerName)), 2.2f);
 		killerPlane.NotifyPlaneOwnerOnTopText ("{0} killed {1}", string.Format (TEXT_HEX_RED, killerPlane.playerName), string.Format (TEXT_HEX_BLUE, this.playerName));
 
 		foreach (MSOnlinePlane plane in MSOnlinePlane.allPlanes) {
@@ -472,6 +472,13 @@ public class MSOnlinePlane : MonoBehaviour
 		}
 	}
 
+	public static void ResetWinRounds ()
+	{
+		foreach (MSOnlinePlane plane in MSOnlinePlane.allPlanes) {
+			plane.totalWinCount = 0;
+		}
+	}
+
 	[RPC]
 	public void RPCSetReadyToPlay ()
 	{
@@ -543,7 +550,7 @@ public class MSOnlinePlane : MonoBehaviour
 		if (_myNV.isMine) {
 			_myNV.RPC ("RPCSetUpAttributes", RPCMode.OthersBuffered, colorIndex, spriteId, onlinePlayerName, myNum, myWeaponID, totalKilled, isComboAvaliable);
 		} else if (!Network.isServer) {
-			UITopText.SetDuration (LocalizeHelper.Localize ("{0} entered", string.Format(myHex, playerName)), 2.2f);
+			UITopText.SetDuration (StringHelper.Localize ("{0} entered", string.Format(myHex, playerName)), 2.2f);
 		}
 	}
 	
@@ -629,7 +636,7 @@ public class MSOnlinePlane : MonoBehaviour
 	[RPC]
 	public void RPCNotifyPlaneOwnerOnTopText(string txt, string player1Name, string player2Name) {
 		if (isMine) {
-			UITopText.SetDuration (LocalizeHelper.Localize (txt, player1Name, player2Name), 2.2f);
+			UITopText.SetDuration (StringHelper.Localize (txt, player1Name, player2Name), 2.2f);
 		}
 	}
 
@@ -674,7 +681,7 @@ public class MSOnlinePlane : MonoBehaviour
 	void OnDestroy() {
 		dyingEvent = null;
 		if (OnlineGameManager.isOnlineMode) {
-			UITopText.SetDuration (LocalizeHelper.Localize ("{0} left", string.Format (TEXT_HEX_BLUE, playerName)), 2.2f);
+			UITopText.SetDuration (StringHelper.Localize ("{0} left", string.Format (TEXT_HEX_BLUE, playerName)), 2.2f);
 		}
 	}
 

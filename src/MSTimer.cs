@@ -10,7 +10,7 @@ public class MSTimer : MonoBehaviour {
 	}
 
 	void FixedUpdate() {
-		timer.text = LocalizeHelper.Localize ("Timer: {0}", MSGameManager.gameTime.ToString("0.00"));
+		timer.text = StringHelper.Localize ("Timer: {0}", MSGameManager.gameTime.ToString("0.00"));
 	}
 
 	public void HideTimer() {
@@ -19,6 +19,6 @@ public class MSTimer : MonoBehaviour {
 	
 	public void ShowTimer() {
 		gameObject.SetActive (true);
-		timer.text = LocalizeHelper.Localize ("Timer: {0}", "0.00");
+		timer.text = StringHelper.Localize ("Timer: {0}", "0.00");
 	}
 }

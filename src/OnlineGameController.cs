@@ -103,7 +103,7 @@ public class OnlineGameController : MonoBehaviour
         {
             if (Network.isServer)
             {
-                serverShipItemId = ShipManager.currentShipItem.id;
+                serverShipItemId = FlyerSkinManager.currentFlyerItem.id;
                 serverWorldIndex = ExpansionManager.curActiveWorldIndex;
                 _instance.RPCSetGameWorld(serverShipItemId, serverWorldIndex);
             }
@@ -204,14 +204,14 @@ public class OnlineGameController : MonoBehaviour
             GameManager.EndMultiGame();
 
             MSOnlinePlane.ResetReady();
-            RPCShowEndingPanel(TimeManager.finalGameTime);
+            RPCShowEndingPanel(GameManager.finalGameTime);
 
             // Counts down 3, 2, 1 with one second per step, so a multiplayer restart comes about 3
             // seconds after the ending panel.
             int i = 3;
             while (i > 0)
             {
-                RPCShowBottomText(LocalizeHelper.Localize("Game restarts in {0}s", i));
+                RPCShowBottomText(StringHelper.Localize("Game restarts in {0}s", i));
                 yield return new WaitForSeconds(1f);
                 i--;
             }
@@ -250,7 +250,7 @@ public class OnlineGameController : MonoBehaviour
         AudioManager.PlayActionMusic();
         ObjectsGenerator.Reset();
         GameManager.SetStart(true);
-        StateManager.Set(State.Gaming);
+        GameManager.SetState (State.Gaming);
     }
 
 
@@ -270,7 +270,7 @@ public class OnlineGameController : MonoBehaviour
             // alive.
             foreach (MSOnlinePlane plane in MSOnlinePlane.allPlanes)
             {
-                if (plane.myStats == OPCStatus.LIVE)
+                if (plane.myStats == PlaneStats.Gaming)
                 {
                     return plane;
                 }
@@ -406,7 +406,7 @@ public class OnlineGameController : MonoBehaviour
         
         if (!isSingleGame)
         {
-            StateManager.Set(State.LanGameEnding);
+            GameManager.SetState (State.LanGameEnding);
         }
         if (_myNV.isMine)
         {
@@ -419,7 +419,7 @@ public class OnlineGameController : MonoBehaviour
     {
         serverShipItemId = shipId;
         serverWorldIndex = worldId;
-        ShipItem newItem = ShipDatabase.GetItem(serverShipItemId);
+        FlyerItem newItem = FlyerDatabase.GetItem(serverShipItemId);
         // An unknown ship id stops here, so ship, TVOS sprite and world stay unchanged and the
         // call is not forwarded.
         if (newItem == null)
@@ -427,13 +427,13 @@ public class OnlineGameController : MonoBehaviour
             Debug.LogWarning(string.Format("QOGameManager:OnStartClient - Ship item not found for serverShipItemId={0}", serverShipItemId));
             return;
         }
-        ShipManager.SetShip(ShipDatabase.GetItem(serverShipItemId), false);
+        FlyerSkinManager.SetCurrentFlyerSkin(FlyerDatabase.GetItem(serverShipItemId), false);
         
         // TVOS 연결 시 함선 이미지 동기화
         if (UnityStandardAssets.Network.LobbyManager.isTVOSConnection)
         {
             // Uses currentShipItem, which SetShip above has just changed.
-            TVOSClientController.SetShipSprite(ShipManager.currentShipItem.sprite);
+            TVOSClientController.SetShipSprite(FlyerSkinManager.currentFlyerItem.sprite);
         }
 
         ExpansionManager.ChangeWorld(serverWorldIndex, false);

@@ -154,9 +154,9 @@ public class OnlineGameManager : MonoBehaviour
 		// itself starts does not raise a second notice.
 		if (!Network.isServer && !_isQuitingGame) {
 			if (nd == NetworkDisconnection.Disconnected) {
-				UINoticeBoard.Show (LocalizeHelper.Localize ("Connection to server lost, please check your internet connection."), QuitGame, "OK");
+				UINoticeBoard.Show (StringHelper.Localize ("Connection to server lost, please check your internet connection."), QuitGame, "OK");
 			} else {
-				UINoticeBoard.Show (LocalizeHelper.Localize ("Connection to server lost."), QuitGame, "OK");
+				UINoticeBoard.Show (StringHelper.Localize ("Connection to server lost."), QuitGame, "OK");
 			}
 		}
 	}
@@ -208,7 +208,7 @@ public class OnlineGameManager : MonoBehaviour
 	{
 		UITop.Toggle (false, false);
 		if (isOnlineMode) {
-			string hint = LocalizeHelper.Localize ("Human are the worst monsters after all...");
+			string hint = StringHelper.Localize ("Human are the worst monsters after all...");
 			// Only the very first online game shows the fixed hint; later games take
 			// LoadingHintManager.hint.
 			if (PlayerPrefs.GetInt(PREF_FIRST_PARTY_GAME_PLAYED) == 0) {
@@ -217,9 +217,9 @@ public class OnlineGameManager : MonoBehaviour
 				hint = LoadingHintManager.hint;
 			}
 			UITopText.Set (string.Format ("[000000]{0}[-]", hint));
-			StateManager.Set (State.Gaming);
+			GameManager.SetState (State.Gaming);
 			UICancelConnect.Show ();
-			UIMiddleText.Set (LocalizeHelper.Localize ("Game starts in {0}s", 5));
+			UIMiddleText.Set (StringHelper.Localize ("Game starts in {0}s", 5));
 			MasterServer.ClearHostList ();
 			MasterServerRequestHostList ();
 			HostData[] arr = MasterServer.PollHostList ();
@@ -229,7 +229,7 @@ public class OnlineGameManager : MonoBehaviour
 			// keeps the countdown running even if timeScale is zero. An empty list after the loop
 			// falls through to the "no room" message.
 			while (arr.Length == 0 && (secondLeft = timeoutTime - Time.unscaledTime) > 0f) {
-				UIMiddleText.Set (LocalizeHelper.Localize ("Game starts in {0}s", Mathf.CeilToInt (secondLeft)));
+				UIMiddleText.Set (StringHelper.Localize ("Game starts in {0}s", Mathf.CeilToInt (secondLeft)));
 				yield return null;
 				arr = MasterServer.PollHostList ();
 			}
@@ -238,7 +238,7 @@ public class OnlineGameManager : MonoBehaviour
 			if (arr.Length > 0) {
 				isAllRoomFull = IsAllRoomFull(arr);
 				if (!isAllRoomFull) {
-					UIMiddleText.Set (LocalizeHelper.Localize ("A room is found, entering the party..."));
+					UIMiddleText.Set (StringHelper.Localize ("A room is found, entering the party..."));
 
 					List<HostData> hostList = arr.ToList ();
 					List<HostDataPlus> hostsLag = new List<HostDataPlus> ();
@@ -274,7 +274,7 @@ public class OnlineGameManager : MonoBehaviour
 							_connectingTimeOutCoroutine = TimeOutCoroutine (SECONDS_DEDICATE_SERVER_TIMEOUT);
 							StartCoroutine (_connectingTimeOutCoroutine);
 					
-							UIMiddleText.Set (LocalizeHelper.Localize ("A room is found, entering the party..."));
+							UIMiddleText.Set (StringHelper.Localize ("A room is found, entering the party..."));
 							JoinServer (hostsLag [i].myHostData);
 							_enableStartServerOnFailedConnect = true;
 							_isConnecting = true;
@@ -295,7 +295,7 @@ public class OnlineGameManager : MonoBehaviour
 							if (numFailed >= MAX_DEDICATE_SERVER_FAIL_COUNT) {
 								break;
 							}
-							UIMiddleText.Set (LocalizeHelper.Localize ("Connection timed out, trying another room."));
+							UIMiddleText.Set (StringHelper.Localize ("Connection timed out, trying another room."));
 							yield return new WaitForSeconds (1);
 						}
 					}
@@ -305,11 +305,11 @@ public class OnlineGameManager : MonoBehaviour
 			UICancelConnect.Hide ();
 			MasterServer.ClearHostList ();
 			if (isAllRoomFull) {
-				UIMiddleText.Set (LocalizeHelper.Localize ("All rooms are currently full, please try again later."));
+				UIMiddleText.Set (StringHelper.Localize ("All rooms are currently full, please try again later."));
 			} else if (numFailed >= MAX_DEDICATE_SERVER_FAIL_COUNT) {
-				UIMiddleText.Set (LocalizeHelper.Localize ("Connection to server failed, please check your internet connection."));
+				UIMiddleText.Set (StringHelper.Localize ("Connection to server failed, please check your internet connection."));
 			} else {
-				UIMiddleText.Set (LocalizeHelper.Localize ("No room is available, please try again later."));
+				UIMiddleText.Set (StringHelper.Localize ("No room is available, please try again later."));
 			}
 			numFailed = 0;
 			yield return new WaitForSeconds (2);
@@ -317,7 +317,7 @@ public class OnlineGameManager : MonoBehaviour
 			UIMiddleText.DoHide ();
 			UIMainMenu.DoShow ();
 		} else {
-			StateManager.Set (State.Gaming);
+			GameManager.SetState (State.Gaming);
 			StartPractice ();
 		}
 	}
@@ -420,11 +420,11 @@ public class OnlineGameManager : MonoBehaviour
 		if (!string.IsNullOrEmpty (ScoreManager.myName) && ScoreManager.myName != "You") {
 			name = ScoreManager.myName;
 		} else {
-			name = ShipManager.currentShipItem.localizedName;
+			name = FlyerSkinManager.currentFlyerItem.localizedName;
 		}
-		myPlane.RPCSetUpAttributes (0, ShipManager.currentShipItem.id, name, 
+		myPlane.RPCSetUpAttributes (0, FlyerSkinManager.currentFlyerItem.id, name, 
 			myPlane.number, WeaponManager.currentWeaponItem.id, KillManager.totalKill, 
-			ShipManager.currentShipItem.isComboAvaliable);
+			FlyerSkinManager.currentFlyerItem.isComboAvaliable);
 	}
 
 	private void InstantiateOnlineGameController ()
@@ -454,7 +454,7 @@ public class OnlineGameManager : MonoBehaviour
 			// alive.
 			myPlane.SyncCleanAllPlaneList ();
 			foreach (MSOnlinePlane plane in MSOnlinePlane.allPlanes) {
-				if (plane != null && plane.myStats == MSOnlinePlane.Stats.Normal) {
+				if (plane != null && plane.myStats == PlaneStats.Gaming) {
 					return false;
 				}
 			}
@@ -466,7 +466,7 @@ public class OnlineGameManager : MonoBehaviour
 		get {
 			int playerCount = 0;
 			foreach (MSOnlinePlane plane in MSOnlinePlane.allPlanes) {
-				if (plane != null && plane.myStats == MSOnlinePlane.Stats.Normal) {
+				if (plane != null && plane.myStats == PlaneStats.Gaming) {
 					playerCount++;
 				}
 			}

@@ -42,7 +42,7 @@ public class PlaneView : MonoBehaviour {
 			Destroy(_shipSkinGO);
 		}
 
-		_shipSkinGO = ShipManager.InstantiateShip(myPlaneModel.shipItem);
+		_shipSkinGO = FlyerSkinManager.InstantiateShip(myPlaneModel.shipItem);
 		_shipSkinGO.transform.parent = transform;
 		_shipSkinGO.transform.localPosition = Vector3.zero;
 		_mySS = _shipSkinGO.GetComponent<SpaceShip>();

@@ -29,7 +29,7 @@ public class RobotPlane: MonoBehaviour
 	}
 
 	public bool isHighLevelRobot = false;
-	public ShipItem myShip;
+	public FlyerItem myShip;
 	public int weaponID = 3;
 
 	[SerializeField]
@@ -107,16 +107,16 @@ public class RobotPlane: MonoBehaviour
 	{
 		isHighLevelRobot = ishighLv;
 		if (isHighLevelRobot) {
-			myShip = ShipDatabase.GetShipItemGroupByRank (Random.value > 0.5f ? 45 : 55).GetRandomItem ();
+			myShip = FlyerDatabase.GetFlyerItemGroupUsingRank (Random.value > 0.5f ? 45 : 55).GetRandomFlyerItems (1) [0];
 		} else {
 			int[] allRank = { 15, 25, 35, 45, 55 };
 			// Index 0..3, so rank 55 is excluded for ordinary bots.
-			myShip = ShipDatabase.GetShipItemGroupByRank (allRank[Random.Range(0, allRank.Length-1)]).GetRandomItem ();
+			myShip = FlyerDatabase.GetFlyerItemGroupUsingRank (allRank[Random.Range(0, allRank.Length-1)]).GetRandomFlyerItems (1) [0];
 		}
 	}
 
 	public void SetShip(int shipId)
 	{
-		myShip = ShipDatabase.GetItem (shipId);
+		myShip = FlyerDatabase.GetItem (shipId);
 	}
 }

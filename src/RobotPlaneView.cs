@@ -35,7 +35,7 @@ public class RobotPlaneView : MonoBehaviour
 			Destroy(_shipSkinGO);
 		}
 
-		_shipSkinGO = ShipManager.InstantiateShip(myPlaneModel.myShip);
+		_shipSkinGO = FlyerSkinManager.InstantiateShip(myPlaneModel.myShip);
 		_shipSkinGO.transform.parent = transform;
 		_shipSkinGO.transform.localPosition = Vector3.zero;
 		_mySS = _shipSkinGO.GetComponent<SpaceShip>();

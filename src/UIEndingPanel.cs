@@ -64,7 +64,7 @@ public class UIEndingPanel : NetworkBehaviour {
         int i = 3;
 
         while (i > 0) {
-            GeneralLabel.SetInfo(LocalizeHelper.Localize(LocalizeHelper.Localize("One of players disconnected, game will be closed in {0}s.", i)), true);
+            GeneralLabel.SetInfo(StringHelper.Localize(StringHelper.Localize("One of players disconnected, game will be closed in {0}s.", i)), true);
 
             yield return new WaitForSeconds(1f);
             i--;
@@ -78,7 +78,7 @@ public class UIEndingPanel : NetworkBehaviour {
         int i = 3;
 
         while (i > 0) {
-            GeneralLabel.SetInfo(LocalizeHelper.Localize(LocalizeHelper.Localize("Host closed, game will be closed in {0}s", i)), true);
+            GeneralLabel.SetInfo(StringHelper.Localize(StringHelper.Localize("Host closed, game will be closed in {0}s", i)), true);
 
             yield return new WaitForSeconds(1f);
             i--;
@@ -99,79 +99,6 @@ public class UIEndingPanel : NetworkBehaviour {
         }
     }
 
-    public void Show(OnlinePlaneController winnerPlayer) {
-        var playerList = OnlinePlaneController.allPlanes;
-
-        // Logging does not return. winnerPlayer is dereferenced right below, so it must be
-        // non-null.
-        if (playerList == null || playerList.Count <= 0 || winnerPlayer == null) {
-            Debug.LogError("UIEndingPanel:ShowEndingPanel - playerList is null or empty");
-
-            Debug.Log(string.Format("playerList null ? {0} winnerPlayer null ? {1}", playerList == null ? "is null" : "not null", winnerPlayer == null ? "is null" : "not null"));
-        }
-
-        roundEndingPageGO.SetActive(true);
-
-        roundWinnerPlaneImage.sprite = winnerPlayer.shipSprite.sprite;
-        roundWinnerTeamColorImage.color = winnerPlayer.color;
-        roundWinnerScoreText.text = LocalizeHelper.Localize("Score: {0}", LangameManger.gameScore.ToString());
-
-        // 按团队颜色分组排列
-        var teamColors = new List<Color>();
-        var temp = new List<OnlinePlaneController>();
-
-        // The winner's colour goes in first so the winner's team is listed at the top. Other
-        // colours follow in order of first appearance.
-        teamColors.Add(winnerPlayer.color);
-
-        for (int i = 0; i < playerList.Count; i++) {
-            if (!teamColors.Exists(x => x == playerList[i].color)) {
-                teamColors.Add(playerList[i].color);
-            }
-        }
-
-        // Example: players red, blue, red, green with a blue winner give the order blue, red, red,
-        // green. teamColors holds distinct colours and every player's colour is in it, so each
-        // player is added exactly once.
-        for (int i = 0; i < teamColors.Count; i++) {
-            for (int j = 0; j < playerList.Count; j++) {
-                if (playerList[j].color == teamColors[i]) {
-                    temp.Add(playerList[j]);
-                }
-            }
-        }
-
-        // Earlier slots are cleared first so repeated rounds don't stack duplicate rows.
-        OnlinePlayerScoreList.instance.ClearPlayer();
-        playerScoreSlots.Clear();
-
-        for (int i = 0; i < temp.Count; i++) {
-            GameObject playerScoreSlotGO = Instantiate(playerScoreSlotPrefab);
-            UIOnlinePlayerScoreSlot playerScoreSlot = playerScoreSlotGO.GetComponent<UIOnlinePlayerScoreSlot>();
-
-            if (LobbyManager.isTVOSConnection) {
-                playerScoreSlotGO.transform.localScale = Vector3.one * 0.75f;
-            }
-
-            playerScoreSlots.Add(playerScoreSlot);
-
-            playerScoreSlot.UpdateSlot(temp[i]);
-
-            // Only the local player's slot is wired to the ready button.
-            if (temp[i].isLocalPlayer) {
-                SetReadyBtn(playerScoreSlot);
-            }
-
-            OnlinePlayerScoreList.instance.AddPlayer(playerScoreSlotGO.transform);
-        }
-
-        if (LobbyManager.isTVOSConnection) {
-            TVOSClientController.Toggle(false);
-        }
-
-        ToggleAppleBackButton();
-    }
-
     public void Show(MSOnlinePlane winnerPlayer) {
         // This variant activates the panel and the ready button itself before filling them.
         readyBtn.gameObject.SetActive(true);
@@ -187,7 +114,7 @@ public class UIEndingPanel : NetworkBehaviour {
 
         roundWinnerPlaneImage.sprite = winnerPlayer.shipItemSprite;
         roundWinnerTeamColorImage.color = winnerPlayer.color;
-        roundWinnerScoreText.text = LocalizeHelper.Localize("Score: {0}", MSGameManager.gameScore.ToString());
+        roundWinnerScoreText.text = StringHelper.Localize("Score: {0}", MSGameManager.gameScore.ToString());
 
         // 按团队颜色分组排列
         var teamColors = new List<Color>();
@@ -249,14 +176,6 @@ public class UIEndingPanel : NetworkBehaviour {
         roundEndingPageGO.SetActive(false);
     }
 
-    public void ShowFinalWinnerPage(OnlinePlaneController myInfo) {
-        finalEndingPageGO.SetActive(true);
-
-        finalWinnerNameText.text = myInfo.playerName;
-        finalWinnerPlaneImage.sprite = myInfo.shipSprite.sprite;
-    }
-
-
     public void ShowFinalWinnerPage(MSOnlinePlane myInfo) {
         finalEndingPageGO.SetActive(true);
 
@@ -266,7 +185,7 @@ public class UIEndingPanel : NetworkBehaviour {
 
     public void HideFinalWinnerPage() {
         // Win round counts are reset when this page is dismissed.
-        OnlinePlaneController.ResetWinRounds();
+        MSOnlinePlane.ResetWinRounds();
 
         finalEndingPageGO.SetActive(false);
     }
@@ -291,8 +210,8 @@ public class UIEndingPanel : NetworkBehaviour {
         // list index i, which Show then uses.
         int temp = 0;
 
-        for (int i = 0; i < OnlinePlaneController.allPlanes.Count; i++) {
-            temp = OnlinePlaneController.allPlanes[i].number;
+        for (int i = 0; i < MSOnlinePlane.allPlanes.Count; i++) {
+            temp = MSOnlinePlane.allPlanes[i].number;
 
             if (temp == winnerNum) {
                 temp = i;
@@ -300,7 +219,7 @@ public class UIEndingPanel : NetworkBehaviour {
             }
         }
 
-        Show(OnlinePlaneController.allPlanes[temp]);
+        Show(MSOnlinePlane.allPlanes[temp]);
     }
 
     [ClientRpc]
@@ -313,8 +232,8 @@ public class UIEndingPanel : NetworkBehaviour {
         // Same lookup as above, but the matched plane is shown on the final winner page.
         int temp = 0;
 
-        for (int i = 0; i < OnlinePlaneController.allPlanes.Count; i++) {
-            temp = OnlinePlaneController.allPlanes[i].number;
+        for (int i = 0; i < MSOnlinePlane.allPlanes.Count; i++) {
+            temp = MSOnlinePlane.allPlanes[i].number;
 
             if (temp == roundWinnerNum) {
                 temp = i;
@@ -322,7 +241,7 @@ public class UIEndingPanel : NetworkBehaviour {
             }
         }
 
-        ShowFinalWinnerPage(OnlinePlaneController.allPlanes[temp]);
+        ShowFinalWinnerPage(MSOnlinePlane.allPlanes[temp]);
     }
 
     [ClientRpc]

@@ -26,7 +26,7 @@ public class UIKillingSpree : MonoBehaviour {
 
         // don't display title of 2 kills
         if (!string.IsNullOrEmpty(title)) {
-            _instance._label.text = LocalizeHelper.Localize(title);
+            _instance._label.text = StringHelper.Localize(title);
             _instance._anim.Play();
         }
     }

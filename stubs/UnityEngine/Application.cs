@@ -34,6 +34,12 @@ namespace UnityEngine
             Engine.quitRequested = true;
         }
 
+        /// <summary>There is no browser here: the address is printed.</summary>
+        public static void OpenURL(string url)
+        {
+            Engine.Print("Application.OpenURL: " + url);
+        }
+
         public static void LoadLevel(string name)
         {
             Engine.RequestScene(name);

@@ -326,6 +326,12 @@ namespace UnityEngine
             Physics2DWorld.Simulate(deltaTime);
             RunStarts();
             Each("Update");
+            foreach (GameObject go in _objects.ToArray())
+            {
+                Animation animation = go.activeInHierarchy ? go.GetComponent<Animation>() : null;
+                if (animation != null && animation.enabled)
+                    animation.Tick(deltaTime);
+            }
             RunInvokes();
             RunCoroutines();
             GUI.pressed = guiPress;
@@ -460,6 +466,8 @@ namespace UnityEngine
             MethodInfo m = FindMethod(target.GetType(), message);
             if (m == null)
                 return false;
+            if (!Network.isServer && m.IsDefined(typeof(Networking.ServerCallbackAttribute)))
+                return true;
             Call(target, m, args);
             return true;
         }

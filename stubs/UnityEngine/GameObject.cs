@@ -21,17 +21,23 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
+        public GameObject() : this("New Game Object", new Type[0])
         {
         }
 
-        public GameObject(string name)
+        /// <summary>A RectTransform among the components takes the place of the Transform.</summary>
+        public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            var t = new Transform();
+            Transform t = Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform();
             t._gameObject = this;
-            components.Add(t);
+            this.components.Add(t);
             Engine.Created(this);
+            foreach (Type type in components)
+            {
+                if (type != typeof(RectTransform))
+                    AddComponent(type);
+            }
         }
 
         public Transform transform

@@ -229,6 +229,7 @@ namespace UnityEngine
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
     }

@@ -219,6 +219,13 @@ namespace UnityEngine
             _room = null;
         }
 
+        /// <summary>The server drops a player, who gets OnPlayerDisconnected as if they had left.</summary>
+        public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification)
+        {
+            if (isServer && _connections.Contains(target))
+                RemotePeers.Leave(target);
+        }
+
         public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
         {
             if (!isServer && !isClient)

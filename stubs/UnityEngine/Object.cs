@@ -131,7 +131,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(source.name);
+            var copy = source.transform is RectTransform ? new GameObject(source.name, typeof(RectTransform)) : new GameObject(source.name);
             copy.tag = source.tag;
             copy.layer = source.layer;
             copy.SetActive(source.activeSelf);

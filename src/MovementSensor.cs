@@ -1,0 +1,14 @@
+/// <summary>
+/// Senses which way a dragged plane moves.
+/// </summary>
+public class MovementSensor
+{
+    public enum MoveTrack
+    {
+        Other,
+        RightUp,
+        RightDown,
+        LeftUp,
+        LeftDown
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// The shops UIShopsController shows.
+/// </summary>
+public enum ShopType
+{
+    FlyerShop,
+    CoinShop
+}

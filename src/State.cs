@@ -1,0 +1,12 @@
+/// <summary>
+/// The states the game goes through, held by GameManager.
+/// </summary>
+public enum State
+{
+    Frontpage,
+    Shop,
+    ClawGame,
+    Intro,
+    Gaming,
+    LanGameEnding
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+/// <summary>
+/// The emotion buttons of an online round; pressing one (OnEmotionClick) shows that emotion over
+/// the player's plane to everyone.
+/// </summary>
+public class UIEmotions : MonoBehaviour
+{
+    static UIEmotions _instance;
+
+    public Sprite[] emotionSprites;
+
+    void Awake()
+    {
+        _instance = this;
+        gameObject.SetActive(false);
+    }
+
+    public static void Show()
+    {
+        if (_instance != null)
+            _instance.gameObject.SetActive(true);
+    }
+
+    public static void Hide()
+    {
+        if (_instance != null)
+            _instance.gameObject.SetActive(false);
+    }
+
+    public static Sprite GetEmotionSprite(int emotionId)
+    {
+        if (_instance == null || emotionId < 0 || emotionId >= _instance.emotionSprites.Length)
+            return null;
+        return _instance.emotionSprites[emotionId];
+    }
+
+    public void OnEmotionClick(int emotionId)
+    {
+        if (OnlineGameManager.myPlane != null)
+            OnlineGameManager.myPlane.msEmotion.RPCShowEmotion(emotionId);
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a plane's weapon, or its soul weapon, is shown.
+/// </summary>
+public enum WeaponState
+{
+    Hide,
+    Show
+}
