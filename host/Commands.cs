@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public static class Commands
@@ -38,6 +39,9 @@ public static class Commands
                 Engine.guiPress = string.Join(" ", words, 1, words.Length - 1);
                 Engine.Step();
                 break;
+            case "show":
+                Show();
+                break;
             case "prefs":
                 foreach (string pref in PlayerPrefs.Dump())
                     Console.WriteLine(pref);
@@ -56,12 +60,53 @@ public static class Commands
         return float.Parse(text, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>What a button press does: calls a public method of a component on the named active object.</summary>
-    static void Click(string objectName, string methodName, string arg)
+    /// <summary>
+    /// What the screen shows: the state, every active label's text (without NGUI's colour codes),
+    /// every shown sprite, and the toast.
+    /// </summary>
+    static void Show()
     {
+        Console.WriteLine("State: " + GameManager.curState);
         foreach (GameObject go in Engine.Objects)
         {
-            if (go.name != objectName || !go.activeInHierarchy)
+            if (!go.activeInHierarchy)
+                continue;
+            string text = null;
+            UILabel label = go.GetComponent<UILabel>();
+            UnityEngine.UI.Text uiText = go.GetComponent<UnityEngine.UI.Text>();
+            UISprite sprite = go.GetComponent<UISprite>();
+            SpriteRenderer spriteRenderer = go.GetComponent<SpriteRenderer>();
+            if (label != null && label.enabled)
+                text = label.text;
+            else if (uiText != null && uiText.enabled)
+                text = uiText.text;
+            else if (sprite != null && sprite.enabled && sprite.spriteName.Length > 0)
+                text = "(" + sprite.spriteName + ")";
+            else if (spriteRenderer != null && spriteRenderer.enabled && spriteRenderer.sprite != null)
+                text = "<" + spriteRenderer.sprite.name + ">";
+            if (!string.IsNullOrEmpty(text))
+                Console.WriteLine((go.transform.parent != null ? go.transform.parent.name + "/" : string.Empty) + go.name + ": " + Regex.Replace(text, @"\[([0-9a-fA-F]{6}|-)\]", string.Empty));
+        }
+        if (EtceteraComboManager.toast != null)
+            Console.WriteLine("Toast: " + EtceteraComboManager.toast);
+    }
+
+    /// <summary>
+    /// What a button press does: calls a public method of a component on the named active object;
+    /// NAME#N picks the Nth active object of that name.
+    /// </summary>
+    static void Click(string objectName, string methodName, string arg)
+    {
+        int nth = 1;
+        int hash = objectName.LastIndexOf('#');
+        if (hash > 0)
+        {
+            nth = int.Parse(objectName.Substring(hash + 1), CultureInfo.InvariantCulture);
+            objectName = objectName.Substring(0, hash);
+        }
+        foreach (GameObject go in Engine.Objects)
+        {
+            if (go.name != objectName || !go.activeInHierarchy || --nth > 0)
                 continue;
             foreach (Component c in go.GetComponents<Component>())
             {

@@ -1,8 +1,9 @@
 // Builds the game's two scenes and the prefabs the scripts load, as the engine's scene and prefab
 // files would hold them.
 using UnityEngine;
+using static Build;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static void Register()
     {
@@ -19,15 +20,28 @@ public static class Scenes
         for (int i = 1; i < rows.Length; i++)
         {
             string name = DatabaseHelper.SplitCsvRow(rows[i])[1];
-            var ship = new GameObject(name);
-            ship.AddComponent<SpaceShip>();
-            Engine.Prefab(ship, "Prefabs/Ships/" + name);
+            GameObject ship = Obj(name);
+            ship.AddComponent<SpaceShip>().explosionGO = Obj("Explosion", ship.transform);
+            Prefab(ship, "Prefabs/Ships/" + name);
         }
     }
 
     static void NewMain()
     {
         MainCamera();
+        Obj<GameManager>("GameManager");
+        GameCenterPlayGamesManager gameCenter = Obj<GameCenterPlayGamesManager>("GameCenterPlayGamesManager");
+        Set(gameCenter, "_survivalLeaderboardIdIOSArray", new[] { "LEADERBOARD_ID_ORIGINAL_IOS", "LEADERBOARD_ID_SPACE_IOS" });
+        Set(gameCenter, "_survivalLeaderboardIdAndroidArray", new[] { "LEADERBOARD_ID_ORIGINAL_ANDROID", "LEADERBOARD_ID_SPACE_ANDROID" });
+        Obj<ClawRewardHelper>("ClawRewardHelper");
+
+        Transform ui = Obj("UI").transform;
+        Top(ui);
+        Frontpage(ui);
+        Shops(ui);
+        ClawMachine(ui);
+        Dialogs(ui);
+        EventButtons(ui);
     }
 
     static void DedicateServer()
@@ -37,8 +51,8 @@ public static class Scenes
 
     static void MainCamera()
     {
-        var camera = new GameObject("Main Camera");
+        Camera camera = Obj<Camera>("Main Camera");
         camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
+        camera.gameObject.AddComponent<CameraShake>();
     }
 }

@@ -215,6 +215,7 @@ public class GameCenterPlayGamesManager : MonoBehaviour
 	private void Start() 
 	{
 		_initialized = true;
+		DoAuthentication();
 	}
 
 	static float lastTryAutheticationTime;

@@ -1,15 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Prime31;
 using UnityEngine;
 using Xunit;
 
 // The game keeps its state in statics, as the engine's scripts do: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Starts each test from a fresh engine with the host's scenes and prefabs registered.</summary>
+/// <summary>
+/// Starts each test as a new run of the game would: a fresh engine with the host's scenes, the
+/// service stand-ins signed out, the statics a new process would have. Then plays the host's
+/// commands and reads the screen.
+/// </summary>
 public static class Play
 {
     public static void Reset()
     {
         Engine.Reset();
         Scenes.Register();
+        PlayGameServices.Reset();
+        GameCenterPlayGamesManager._isAuthenticated = false;
+        FlyerSkinManager.currentFlyerItem = null;
+        DatabaseManager.GetItems<FlyerItem>();
+        foreach (FlyerItemGroup group in FlyerDatabase.GetAllFlyerItemGroup())
+            group.UpdateOwnedFlag();
+        foreach (string key in new[] { "KEY_LIKE", "KEY_RATE", "KEY_CLAW" })
+            FlyerDatabase.GetFlyerItemGroupUsingKey(key).UpdateOwnedFlag();
+        typeof(ClawMachine).GetField("_nextFreeTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0f);
+    }
+
+    /// <summary>The game client after its first frame, with the given coins and tickets.</summary>
+    public static void Start(int coins = 0)
+    {
+        Reset();
+        MoneyManager.AddCoins(coins);
+        Engine.LoadScene("NewMain");
+        Engine.Step();
+    }
+
+    public static void Run(params string[] commands)
+    {
+        foreach (string command in commands)
+            Commands.Run(command);
+    }
+
+    /// <summary>What the show command prints.</summary>
+    public static string Screen()
+    {
+        TextWriter console = Console.Out;
+        var screen = new StringWriter();
+        Console.SetOut(screen);
+        try
+        {
+            Commands.Run("show");
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return screen.ToString();
+    }
+
+    public static GameObject Find(string name)
+    {
+        return Engine.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+    }
+
+    public static T Find<T>() where T : Component
+    {
+        return UnityEngine.Object.FindObjectOfType<T>();
     }
 }

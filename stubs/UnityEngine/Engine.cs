@@ -534,11 +534,14 @@ namespace UnityEngine
         }
         #endregion
 
-        /// <summary>Starts over: no objects, time 0, empty prefs, no connection. For tests.</summary>
+        /// <summary>Starts over: every object destroyed, time 0, empty prefs, no connection. For tests.</summary>
         public static void Reset()
         {
             foreach (GameObject go in _objects.ToArray())
-                go.destroyed = true;
+            {
+                if (!go.destroyed && go.transform.parent == null)
+                    DestroyNow(go);
+            }
             _objects.Clear();
             _built.Clear();
             _toDestroy.Clear();

@@ -55,7 +55,7 @@ namespace UnityEngine
 
         internal static bool IsNull(Object o)
         {
-            return o is null || o.destroyed;
+            return o is null || o.destroyed || (o is Component c && c._gameObject.destroyed);
         }
 
         public static T Instantiate<T>(T original) where T : Object
