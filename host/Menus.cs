@@ -13,7 +13,7 @@ public static partial class Scenes
         top.backButtonGO.SetActive(false);
     }
 
-    static void Frontpage(Transform ui)
+    static Transform Frontpage(Transform ui)
     {
         UIFrontpage frontpage = Obj<UIFrontpage>("FrontPage", ui);
         frontpage.defaultPageGO = frontpage.gameObject;
@@ -22,6 +22,7 @@ public static partial class Scenes
         buttons.worldsNewGO = Label("WorldsNew", buttons.transform, "New").gameObject;
         buttons.shopNewGO = Label("ShopNew", buttons.transform, "New").gameObject;
         buttons.clawMachineGO = Label("ClawMachineNew", buttons.transform, "New").gameObject;
+        return frontpage.transform;
     }
 
     static void Shops(Transform ui)

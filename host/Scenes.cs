@@ -34,10 +34,12 @@ public static partial class Scenes
         Set(gameCenter, "_survivalLeaderboardIdIOSArray", new[] { "LEADERBOARD_ID_ORIGINAL_IOS", "LEADERBOARD_ID_SPACE_IOS" });
         Set(gameCenter, "_survivalLeaderboardIdAndroidArray", new[] { "LEADERBOARD_ID_ORIGINAL_ANDROID", "LEADERBOARD_ID_SPACE_ANDROID" });
         Obj<ClawRewardHelper>("ClawRewardHelper");
+        GameManagers();
 
         Transform ui = Obj("UI").transform;
         Top(ui);
-        Frontpage(ui);
+        StartScreens(ui, Frontpage(ui));
+        GameScreens(ui);
         Shops(ui);
         ClawMachine(ui);
         Dialogs(ui);

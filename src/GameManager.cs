@@ -74,7 +74,7 @@ public class GameManager : MonoBehaviour
         _isSingleGame = false;
         ObjectsGenerator.ToggleSingleGame(false);
         World world = ExpansionManager.curActiveWorld;
-        int score = (int)(finalGameTime * 100f);
+        int score = (int)System.Math.Round(finalGameTime * 100f);
         ScoreManager.SetMyScore(world, score);
         int playedGames = PlayerPrefs.GetInt(PREF_PLAYED_GAMES) + 1;
         PlayerPrefs.SetInt(PREF_PLAYED_GAMES, playedGames);

@@ -250,6 +250,7 @@ public class MSOnlinePlane : MonoBehaviour
 
 					if (killerPlane == null) {
 						RPCDoDying ();
+						StatsManager.UpdateKillerStats (coll.gameObject);
 						GameAnalytics.DieEnemyEvent (ExpansionManager.curActiveWorld.ToString (), coll.gameObject.name.StripParenthesis ());
 					} else if (killerPlane != this) {
 						RPCDoDying (true);

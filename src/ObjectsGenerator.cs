@@ -223,7 +223,8 @@ public class ObjectsGenerator : MonoBehaviour
     }
 
     /// <summary>
-    /// A bullet comes in from a random edge, toward the target or a random point near the center.
+    /// A bullet comes in from a random edge, toward a point up to a unit from the target, or toward a
+    /// random point near the center.
     /// </summary>
     void SpawnBullet(System.Random random)
     {
@@ -238,9 +239,8 @@ public class ObjectsGenerator : MonoBehaviour
             case 2: pos = new Vector3(Mathf.Lerp(minX, maxX, along), minY, 0f); break;
             default: pos = new Vector3(Mathf.Lerp(minX, maxX, along), maxY, 0f); break;
         }
-        Vector3 aim = _target != null && _isSingleGame
-            ? _target.position
-            : new Vector3((Next(random) - 0.5f) * 2f, (Next(random) - 0.5f) * 4f, 0f);
+        Vector3 spread = new Vector3((Next(random) - 0.5f) * 2f, (Next(random) - 0.5f) * 2f, 0f);
+        Vector3 aim = _target != null && _isSingleGame ? _target.position + spread : Vector3.Scale(spread, new Vector3(1f, 2f, 1f));
 
         Transform bullet = Take(_bulletPool, bulletPrefab);
         bullet.position = pos;

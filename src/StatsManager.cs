@@ -17,6 +17,10 @@ public class StatsManager : MonoBehaviour {
 
 	void Awake()
 	{
+		// Loaded once: the dictionaries are static and outlive a reload of the scene.
+		if(_isInit)
+			return;
+
 		// Ids must stay 0 to 9 with no gaps: LoadStats builds items for 0 to Count-1, and 9 is the
 		// running total for any cause.
 		STATS_DICT.Add(0, "Bullet");
@@ -35,11 +39,6 @@ public class StatsManager : MonoBehaviour {
 
 	void LoadStats()
 	{
-		// The dictionaries are static, so a second Awake would throw on the duplicate Add; this
-		// guard does not cover the STATS_DICT adds above it.
-		if(_isInit)
-			return;
-
 		_isInit = true;
 		for(int i = 0; i < STATS_DICT.Count; i++)
 		{
@@ -51,11 +50,8 @@ public class StatsManager : MonoBehaviour {
 	{
 		int killerID = -1;
 		Debug.Log(killerGO.name);
-		// A bullet kill is counted here and then again below through killerID 0, so each bullet
-		// death adds two to its own stat.
 		if(killerGO.tag == "Bullet")
 		{
-			statsItemsDict[0].UpdateStat();
 			killerID = 0;
 		}else 
 		{

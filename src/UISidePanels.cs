@@ -52,7 +52,11 @@ public class UISidePanels : MonoBehaviour {
 	/// Update the slider according to score and highscore.
 	/// </summary>
 	public static void UpdateSlider(float score, float highScore) {
-		float up;
+		// Without a high score yet, every score fills the slider.
+		if (instance == null || instance._scoreSlider == null) {
+			return;
+		}
+		instance._scoreSlider.value = highScore > 0f ? Mathf.Clamp01(score / highScore) : 1f;
 	}
 
 	/// <summary>

@@ -23,6 +23,10 @@ public static class Play
         PlayGameServices.Reset();
         GameCenterPlayGamesManager._isAuthenticated = false;
         FlyerSkinManager.currentFlyerItem = null;
+        MSOnlinePlane.allPlanes.Clear();
+        GameManager.SetState(State.Frontpage);
+        GameManager.SetStart(false);
+        GameManager.isIntroPlayed = false;
         DatabaseManager.GetItems<FlyerItem>();
         foreach (FlyerItemGroup group in FlyerDatabase.GetAllFlyerItemGroup())
             group.UpdateOwnedFlag();

@@ -310,9 +310,13 @@ namespace UnityEngine
         #endregion
 
         #region Frames
-        /// <summary>Runs one frame: time moves by one step (1/50 s, or 1/targetFrameRate).</summary>
+        /// <summary>
+        /// Runs one frame: time moves by one step (1/50 s, or 1/targetFrameRate). What was destroyed
+        /// between frames is gone before it starts.
+        /// </summary>
         public static void Step()
         {
+            ProcessDestroys();
             deltaTime = Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 0.02f;
             time += deltaTime;
             frameCount++;

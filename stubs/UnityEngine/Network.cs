@@ -299,12 +299,20 @@ namespace UnityEngine
                 Invoke(view, name, args);
         }
 
+        static string _lastPrinted;
+
+        /// <summary>Keeps what went out (the latest 10000) and prints it, once for a run of the same call.</summary>
         static void Record(NetworkMessage message)
         {
             RemotePeers.sent.Add(message);
+            if (RemotePeers.sent.Count > 10000)
+                RemotePeers.sent.RemoveRange(0, 5000);
             if (isServer && (message.mode == RPCMode.OthersBuffered || message.mode == RPCMode.AllBuffered))
                 RemotePeers.buffer.Add(message);
-            Engine.Print("RPC " + message);
+            string line = "RPC " + message;
+            if (line != _lastPrinted)
+                Engine.Print(line);
+            _lastPrinted = line;
         }
 
         /// <summary>Runs the [RPC] methods of that name on the view's object, converting the arguments.</summary>
