@@ -1,5 +1,5 @@
 // The player's commands, one a line, as PLAN.md lists them: wait, key, drag, release, click, gui,
-// show, prefs and quit.
+// show, prefs, pause and resume, the other peers (peer) and rooms (room), and quit.
 using System;
 using System.Globalization;
 using System.Reflection;
@@ -42,6 +42,18 @@ public static class Commands
             case "show":
                 Show();
                 break;
+            case "pause":
+            case "resume":
+                Engine.Broadcast("OnApplicationPause", words[0] == "pause");
+                Engine.Step();
+                break;
+            case "room":
+                Room(words);
+                break;
+            case "peer":
+                Peer(words);
+                Engine.Step();
+                break;
             case "prefs":
                 foreach (string pref in PlayerPrefs.Dump())
                     Console.WriteLine(pref);
@@ -53,6 +65,23 @@ public static class Commands
                 Console.WriteLine("Unknown command: " + line);
                 break;
         }
+    }
+
+    /// <summary>room NAME CONNECTED LIMIT [COMMENT [PING [silent]]]: COMMENT - is none; a silent room never answers a join.</summary>
+    static void Room(string[] words)
+    {
+        string comment = words.Length > 4 && words[4] != "-" ? words[4] : string.Empty;
+        int ping = words.Length > 5 ? int.Parse(words[5], CultureInfo.InvariantCulture) : 50;
+        RemotePeers.AddRoom(words[1], int.Parse(words[2], CultureInfo.InvariantCulture), int.Parse(words[3], CultureInfo.InvariantCulture), comment, ping, !(words.Length > 6 && words[6] == "silent"));
+    }
+
+    /// <summary>The other peers: peer leave server, the server this client is on goes away.</summary>
+    static void Peer(string[] words)
+    {
+        if (words[1] == "leave" && words[2] == "server")
+            RemotePeers.LoseServer();
+        else
+            Console.WriteLine("Unknown peer command: " + string.Join(" ", words));
     }
 
     static float Number(string text)

@@ -40,6 +40,7 @@ public static partial class Scenes
         Top(ui);
         StartScreens(ui, Frontpage(ui));
         GameScreens(ui);
+        OnlineScreens(ui);
         Shops(ui);
         ClawMachine(ui);
         Dialogs(ui);

@@ -33,15 +33,35 @@ public static class Play
         foreach (string key in new[] { "KEY_LIKE", "KEY_RATE", "KEY_CLAW" })
             FlyerDatabase.GetFlyerItemGroupUsingKey(key).UpdateOwnedFlag();
         typeof(ClawMachine).GetField("_nextFreeTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0f);
+        typeof(OnlineGameManager).GetField("isServerIpObtained", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        OnlineGameManager.isNetworkSetup = false;
+        NetworkChecker.StaticReset();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
     }
 
-    /// <summary>The game client after its first frame, with the given coins and tickets.</summary>
+    /// <summary>The game client after its first frame, with the given coins.</summary>
     public static void Start(int coins = 0)
     {
         Reset();
         MoneyManager.AddCoins(coins);
+        Load();
+    }
+
+    public static void Load()
+    {
         Engine.LoadScene("NewMain");
         Engine.Step();
+    }
+
+    /// <summary>The game's web server on a free port of this machine, with the game pointed at it.</summary>
+    public static System.Net.HttpListener WebServer(string masterServerIp = "127.0.0.5")
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
+        return GameServer.Start(port, masterServerIp);
     }
 
     public static void Run(params string[] commands)
