@@ -75,13 +75,55 @@ public static class Commands
         RemotePeers.AddRoom(words[1], int.Parse(words[2], CultureInfo.InvariantCulture), int.Parse(words[3], CultureInfo.InvariantCulture), comment, ping, !(words.Length > 6 && words[6] == "silent"));
     }
 
-    /// <summary>The other peers: peer leave server, the server this client is on goes away.</summary>
+    /// <summary>
+    /// The other peers. peer join NAME: a player joins and instantiates their plane, which tells its
+    /// name. peer spawn PEER PREFAB [X Y]: a peer's network-instantiated object arrives here. peer
+    /// rpc PEER OBJECT METHOD [ARGS]: a peer's RPC on that object arrives. peer move NAME X Y: their
+    /// plane moves there. peer leave NAME: they leave; peer leave server: this client's server goes.
+    /// The server is the peer called server.
+    /// </summary>
     static void Peer(string[] words)
     {
-        if (words[1] == "leave" && words[2] == "server")
-            RemotePeers.LoseServer();
-        else
-            Console.WriteLine("Unknown peer command: " + string.Join(" ", words));
+        switch (words[1])
+        {
+            case "join":
+                NetworkPlayer player = RemotePeers.Join(words[2]);
+                GameObject plane = RemotePeers.Instantiate(player, Scenes.networkPrefabs["Player"], Vector3.zero);
+                RemotePeers.Rpc(player, plane.GetComponent<NetworkView>(), "RPCSetUpAttributes", RPCMode.OthersBuffered, 0, 1, words[2], 0, 1, 0, false);
+                break;
+            case "spawn":
+                Vector3 position = words.Length > 5 ? new Vector3(Number(words[4]), Number(words[5])) : Vector3.zero;
+                RemotePeers.Instantiate(RemotePeers.Player(words[2]), Scenes.networkPrefabs[words[3]], position);
+                break;
+            case "rpc":
+                GameObject target = Find(words[3]);
+                var args = new object[words.Length - 5];
+                Array.Copy(words, 5, args, 0, args.Length);
+                RemotePeers.Rpc(RemotePeers.Player(words[2]), target.GetComponent<NetworkView>(), words[4], RPCMode.Others, args);
+                break;
+            case "move":
+                Find(words[2]).transform.position = new Vector3(Number(words[3]), Number(words[4]));
+                break;
+            case "leave":
+                if (words[2] == "server")
+                    RemotePeers.LoseServer();
+                else
+                    RemotePeers.Leave(RemotePeers.Player(words[2]));
+                break;
+            default:
+                Console.WriteLine("Unknown peer command: " + string.Join(" ", words));
+                break;
+        }
+    }
+
+    static GameObject Find(string objectName)
+    {
+        foreach (GameObject go in Engine.Objects)
+        {
+            if (go.name == objectName && go.activeInHierarchy)
+                return go;
+        }
+        throw new ArgumentException("No active object " + objectName);
     }
 
     static float Number(string text)

@@ -12,8 +12,10 @@ public static partial class Scenes
     {
         OnlineGameManager online = Obj<OnlineGameManager>("OnlineGameManager");
         online.startDedicateServer = Environment.GetEnvironmentVariable("DEDICATED_SERVER") == "1";
-        online.playerPrefab = Player();
-        online.onlineGameControllerPrefab = NetworkPrefab<OnlineGameController>("OnlineGameController").gameObject;
+        online.playerPrefab = networkPrefabs["Player"] = Player();
+        OnlineGameController controller = NetworkPrefab<OnlineGameController>("OnlineGameController");
+        online.onlineGameControllerPrefab = controller.gameObject;
+        RoundPrefabs(controller);
         Obj<StartGameManager>("StartGameManager");
         Obj<StartGame>("StartGame");
         Obj<StatsManager>("StatsManager");

@@ -17,7 +17,14 @@ public static class Program
         string line;
         while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
         {
-            Commands.Run(line);
+            try
+            {
+                Commands.Run(line);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("Error: " + line + ": " + e.Message);
+            }
             PlayerPrefs.Save(prefsFile);
         }
         Engine.Quit();

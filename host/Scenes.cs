@@ -7,7 +7,11 @@ public static partial class Scenes
 {
     public static void Register()
     {
-        Engine.Build(ShipPrefabs);
+        Engine.Build(() =>
+        {
+            ShipPrefabs();
+            WeaponPrefabs();
+        });
         Engine.RegisterScene("NewMain", NewMain);
         Engine.RegisterScene("DedicateServer", DedicateServer);
     }
@@ -19,8 +23,10 @@ public static partial class Scenes
         string[] rows = DatabaseHelper.SplitCsvToRows(database, true);
         for (int i = 1; i < rows.Length; i++)
         {
-            string name = DatabaseHelper.SplitCsvRow(rows[i])[1];
+            string[] row = DatabaseHelper.SplitCsvRow(rows[i]);
+            string name = row[1];
             GameObject ship = Obj(name);
+            ship.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("FlyerSprites/" + row[2]);
             ship.AddComponent<SpaceShip>().explosionGO = Obj("Explosion", ship.transform);
             Prefab(ship, "Prefabs/Ships/" + name);
         }
@@ -41,6 +47,7 @@ public static partial class Scenes
         StartScreens(ui, Frontpage(ui));
         GameScreens(ui);
         OnlineScreens(ui);
+        RoundScreens(ui);
         Shops(ui);
         ClawMachine(ui);
         Dialogs(ui);

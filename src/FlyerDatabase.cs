@@ -86,6 +86,15 @@ public class FlyerDatabase : Database<FlyerItem>
         return null;
     }
 
+    /// <summary>
+    /// The ranked group, once the database is loaded.
+    /// </summary>
+    static public FlyerItemGroup GetShipItemGroupByRank(int rank)
+    {
+        DatabaseManager.GetDatabase<FlyerItem>();
+        return GetFlyerItemGroupUsingRank(rank);
+    }
+
     static public FlyerItemGroup GetFlyerItemGroupUsingKey(string key)
     {
         if (string.IsNullOrEmpty(key))

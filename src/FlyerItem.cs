@@ -351,6 +351,11 @@ public class FlyerItemGroup
         return retMembers;
     }
 
+    public FlyerItem GetRandomItem()
+    {
+        return GetRandomFlyerItems(1)[0];
+    }
+
     /// <summary>
     /// Returns null only for an empty group. At least one member must be unowned, because with all
     /// owned tmpDraw is empty and indexing it throws.

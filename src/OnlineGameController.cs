@@ -63,6 +63,12 @@ public class OnlineGameController : MonoBehaviour
         {
             return;
         }
+        // The plane seen alive last wins the round once every plane is dead.
+        MSOnlinePlane alivePlane = lastWinningPlane;
+        if (!isGameEnded)
+        {
+            lastWinningPlane = alivePlane;
+        }
         // isGameEnded stops EndGame from running again on each frame while everyone is still dead.
         if (OnlineGameManager.isAllPlayersDead && !isGameEnded)
         {

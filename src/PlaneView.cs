@@ -14,6 +14,8 @@ public class PlaneView : MonoBehaviour {
 	private ParticleSystem _circlePS;
 
 	private GameObject _shipSkinGO;
+	private GameObject _weaponGO;
+	private GameObject _soulGO;
 	private SpaceShip _mySS;
 	private ShipCombo _shipCombo;
 
@@ -22,6 +24,8 @@ public class PlaneView : MonoBehaviour {
 		// Subscribed in Awake so Init events raised after instantiation are received.
 		myPlaneModel.initEvent += SetShipSkin;
 		myPlaneModel.stateChangeEvent += ChangeInSwitchState;
+		myPlaneModel.weaponStateChangeEvent += ChangeInWeaponState;
+		myPlaneModel.soulWeaponStateChangeEvent += ChangeInSoulWeaponState;
 	}
 
 	private void OnDestroy()
@@ -29,6 +33,8 @@ public class PlaneView : MonoBehaviour {
 
 		myPlaneModel.initEvent -= SetShipSkin;
 		myPlaneModel.stateChangeEvent -= ChangeInSwitchState;
+		myPlaneModel.weaponStateChangeEvent -= ChangeInWeaponState;
+		myPlaneModel.soulWeaponStateChangeEvent -= ChangeInSoulWeaponState;
 	}
 
 	public bool isDebugMode = false;
@@ -59,8 +65,50 @@ public class PlaneView : MonoBehaviour {
 			_shipCombo.OnSetShipSkin();
 		}
 
+		SetWeapons();
+
 		// The player view starts hidden and is shown once the state becomes Gaming or Died.
 		gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// The plane's weapon, at its tail, whose kills are the plane's, and its soul weapon, both of
+	/// the plane's weapon id and hidden until their states show them.
+	/// </summary>
+	void SetWeapons()
+	{
+		Destroy(_weaponGO);
+		Destroy(_soulGO);
+		WeaponItem item = WeaponDatabase.GetItem(myPlaneModel.weaponID);
+		if (item == null)
+			return;
+
+		_weaponGO = Instantiate(Resources.Load<GameObject>(item.prefabPath));
+		_weaponGO.GetComponent<PVPKillerNotifier>().killerPlane = myPlaneModel;
+		_weaponGO.transform.SetParent(transform);
+		_weaponGO.transform.localPosition = new Vector3(0f, -0.7f, 0f);
+		_weaponGO.SetActive(false);
+
+		Transform soul = SoulManager.GenerateSoulTran(item.level, 0);
+		if (soul != null)
+		{
+			_soulGO = soul.gameObject;
+			soul.SetParent(transform);
+			soul.localPosition = Vector3.zero;
+			_soulGO.SetActive(false);
+		}
+	}
+
+	public void ChangeInWeaponState()
+	{
+		if (_weaponGO != null)
+			_weaponGO.SetActive(myPlaneModel.myWeaponState == WeaponState.Show);
+	}
+
+	public void ChangeInSoulWeaponState()
+	{
+		if (_soulGO != null)
+			_soulGO.SetActive(myPlaneModel.mySoulWeaponState == WeaponState.Show);
 	}
 
 	public void ChangeInSwitchState()

@@ -134,9 +134,9 @@ public class RobotMaker : MonoBehaviour {
 
 		// Index 0..3 gives ranks 15 to 45. The third id is always rank 45 or 55 and is reserved
 		// for the high-level bot.
-		shipIds.Add (FlyerDatabase.GetFlyerItemGroupUsingRank (allRank [Random.Range (0, allRank.Length-1)]).GetRandomFlyerItems (1) [0].id);
-		shipIds.Add (FlyerDatabase.GetFlyerItemGroupUsingRank (allRank [Random.Range (0, allRank.Length-1)]).GetRandomFlyerItems (1) [0].id);
-		shipIds.Add (FlyerDatabase.GetFlyerItemGroupUsingRank (Random.value > 0.5f? 45: 55).GetRandomFlyerItems (1) [0].id);
+		shipIds.Add (FlyerDatabase.GetShipItemGroupByRank (allRank [Random.Range (0, allRank.Length-1)]).GetRandomItem ().id);
+		shipIds.Add (FlyerDatabase.GetShipItemGroupByRank (allRank [Random.Range (0, allRank.Length-1)]).GetRandomItem ().id);
+		shipIds.Add (FlyerDatabase.GetShipItemGroupByRank (Random.value > 0.5f? 45: 55).GetRandomItem ().id);
 
 	}
 

@@ -107,11 +107,11 @@ public class RobotPlane: MonoBehaviour
 	{
 		isHighLevelRobot = ishighLv;
 		if (isHighLevelRobot) {
-			myShip = FlyerDatabase.GetFlyerItemGroupUsingRank (Random.value > 0.5f ? 45 : 55).GetRandomFlyerItems (1) [0];
+			myShip = FlyerDatabase.GetShipItemGroupByRank (Random.value > 0.5f ? 45 : 55).GetRandomItem ();
 		} else {
 			int[] allRank = { 15, 25, 35, 45, 55 };
 			// Index 0..3, so rank 55 is excluded for ordinary bots.
-			myShip = FlyerDatabase.GetFlyerItemGroupUsingRank (allRank[Random.Range(0, allRank.Length-1)]).GetRandomFlyerItems (1) [0];
+			myShip = FlyerDatabase.GetShipItemGroupByRank (allRank[Random.Range(0, allRank.Length-1)]).GetRandomItem ();
 		}
 	}
 

@@ -80,6 +80,10 @@ public class RobotPlaneController : MonoBehaviour {
 					if (_myTF.position == targetPos) {
 						targetPos = CoinsGenerator.GetCoinSpawnPos ();
 					}
+					// A weapon loot handed to this robot is where it heads while the loot is there.
+					if (_weaponLootTF != null && _weaponLootTF.gameObject.activeInHierarchy) {
+						targetPos = _weaponLootTF.position;
+					}
 
 					_myTF.position = Vector3.MoveTowards (_myTF.position, targetPos, step);
 				}

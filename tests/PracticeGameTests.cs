@@ -18,8 +18,8 @@ public class PracticeGameTests
 
     static void WaitUntilDead(MSOnlinePlane plane)
     {
-        for (int i = 0; i < 60 && plane.myStats != PlaneStats.Died; i++)
-            Play.Run("wait 0.5");
+        for (int i = 0; i < 300 && plane.myStats != PlaneStats.Died; i++)
+            Play.Run("wait 0.1");
         Assert.Equal(PlaneStats.Died, plane.myStats);
     }
 

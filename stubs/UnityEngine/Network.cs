@@ -368,10 +368,12 @@ namespace UnityEngine
             return Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
         }
 
+        /// <summary>A new remote player, a connection of this server.</summary>
         internal static NetworkPlayer AddConnection()
         {
             var p = new NetworkPlayer(_nextPlayer++);
-            _connections.Add(p);
+            if (isServer)
+                _connections.Add(p);
             return p;
         }
 

@@ -23,15 +23,17 @@ namespace UnityEngine
             get { return new NetworkPlayer(0); }
         }
 
-        /// <summary>A remote player connects to this server: the scripts get OnPlayerConnected.</summary>
+        /// <summary>
+        /// A remote player joins: on this server they connect and the scripts get
+        /// OnPlayerConnected; on a client they joined the same server.
+        /// </summary>
         public static NetworkPlayer Join(string name)
         {
-            if (!Network.isServer)
-                throw new InvalidOperationException("Only a server takes players in.");
             NetworkPlayer p = Network.AddConnection();
             _players[name] = p;
-            Engine.Print("Network: " + name + " connected as player " + p);
-            Engine.Broadcast("OnPlayerConnected", p);
+            Engine.Print("Network: " + name + " joined as player " + p);
+            if (Network.isServer)
+                Engine.Broadcast("OnPlayerConnected", p);
             return p;
         }
 
@@ -61,17 +63,30 @@ namespace UnityEngine
             Network.Invoke(view, method, args);
         }
 
-        /// <summary>A remote player leaves: the scripts get OnPlayerDisconnected.</summary>
+        /// <summary>
+        /// A remote player leaves: on this server the scripts get OnPlayerDisconnected; on a client
+        /// the server's removal of their objects arrives.
+        /// </summary>
         public static void Leave(NetworkPlayer player)
         {
             Network.RemoveConnection(player);
+            if (!Network.isServer)
+            {
+                foreach (GameObject go in Engine.Objects)
+                {
+                    NetworkView view = go.GetComponent<NetworkView>();
+                    if (view != null && view.viewID.id != 0 && view.owner == player)
+                        Object.Destroy(go);
+                }
+            }
             foreach (KeyValuePair<string, NetworkPlayer> entry in new Dictionary<string, NetworkPlayer>(_players))
             {
                 if (entry.Value == player)
                     _players.Remove(entry.Key);
             }
-            Engine.Print("Network: player " + player + " disconnected");
-            Engine.Broadcast("OnPlayerDisconnected", player);
+            Engine.Print("Network: player " + player + " left");
+            if (Network.isServer)
+                Engine.Broadcast("OnPlayerDisconnected", player);
         }
 
         /// <summary>The server this client is on goes away.</summary>
