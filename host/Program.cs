@@ -14,6 +14,12 @@ public static class Program
         Scenes.Register();
         Engine.LoadScene("NewMain");
         Engine.Step();
+        // NewMain may hand over to the dedicated server's scene, which starts its server next.
+        if (Engine.sceneName != "NewMain")
+        {
+            Engine.Step();
+            Engine.Step();
+        }
         string line;
         while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
         {

@@ -54,9 +54,14 @@ public static partial class Scenes
         EventButtons(ui);
     }
 
+    /// <summary>The dedicated server: its game manager and enemy spawner, and the plane joiners instantiate.</summary>
     static void DedicateServer()
     {
         MainCamera();
+        DSGameManager manager = Network<DSGameManager>("DSGameManager");
+        manager.enemySpawnerPrefab = EnemySpawner();
+        Obj<DedicateServer>("DedicateServer").dsGameManagerPrefab = manager.gameObject;
+        networkPrefabs["Player"] = Player();
     }
 
     static void MainCamera()

@@ -212,6 +212,16 @@ public class GameCenterPlayGamesManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The handlers go with the manager, so a reloaded scene's manager has them once.
+	/// </summary>
+	private void OnDestroy()
+	{
+		GPGManager.authenticationSucceededEvent -= PlayerAuthenticated;
+		GPGManager.loadScoresSucceededEvent -= ScoresLoaded;
+		GPGManager.loadCurrentPlayerLeaderboardScoreSucceededEvent -= CurrentPlayerScoreLoaded;
+	}
+
 	private void Start() 
 	{
 		_initialized = true;

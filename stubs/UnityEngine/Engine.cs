@@ -324,7 +324,16 @@ namespace UnityEngine
             Action[] posted = _posted.ToArray();
             _posted.Clear();
             foreach (Action a in posted)
-                a();
+            {
+                try
+                {
+                    a();
+                }
+                catch (Exception e)
+                {
+                    LogException(e);
+                }
+            }
             RunStarts();
             Each("FixedUpdate");
             Physics2DWorld.Simulate(deltaTime);
