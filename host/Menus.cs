@@ -22,6 +22,16 @@ public static partial class Scenes
         buttons.worldsNewGO = Label("WorldsNew", buttons.transform, "New").gameObject;
         buttons.shopNewGO = Label("ShopNew", buttons.transform, "New").gameObject;
         buttons.clawMachineGO = Label("ClawMachineNew", buttons.transform, "New").gameObject;
+        UILeaderboard leaderboard = Obj<UILeaderboard>("Leaderboard", frontpage.transform);
+        leaderboard.signInHintGO = Label("SignIn", leaderboard.transform, "Sign in to see the leaderboard").gameObject;
+        leaderboard.rows = new UIScoreRow[3];
+        for (int i = 0; i < leaderboard.rows.Length; i++)
+        {
+            UIScoreRow row = leaderboard.rows[i] = Obj<UIScoreRow>("Row" + (i + 1), leaderboard.transform);
+            row.scorerRank = Label("Rank", row.transform);
+            row.scorerName = Label("Name", row.transform);
+            row.scorerScore = Label("Score", row.transform);
+        }
         return frontpage.transform;
     }
 
@@ -104,7 +114,11 @@ public static partial class Scenes
         UINoticeBoard notice = Obj<UINoticeBoard>("NoticeBoard", ui);
         notice.textLabel = Label("Text", notice.transform);
         notice.buttonLabel = Label("Button", notice.transform);
-        Label("Title", Obj<UISettings>("Settings", ui).transform, "Settings");
+        UISettings settings = Obj<UISettings>("Settings", ui);
+        Label("Title", settings.transform, "Settings");
+        GameObject languages = Obj("Languages", settings.transform);
+        languages.AddComponent<UIPopupList>();
+        languages.AddComponent<LanguagePopupHack>().Source = languages.AddComponent<I2.Loc.LanguageSource>();
         UIExpansions expansions = Obj<UIExpansions>("Expansions", ui);
         for (World world = World.Original; world < World._LastDoNotUse; world++)
         {

@@ -12,14 +12,7 @@ public static class Program
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "plane-game", "PlayerPrefs.json");
         PlayerPrefs.Load(prefsFile);
         Scenes.Register();
-        Engine.LoadScene("NewMain");
-        Engine.Step();
-        // NewMain may hand over to the dedicated server's scene, which starts its server next.
-        if (Engine.sceneName != "NewMain")
-        {
-            Engine.Step();
-            Engine.Step();
-        }
+        Scenes.Start();
         string line;
         while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
         {

@@ -32,6 +32,23 @@ public static partial class Scenes
         }
     }
 
+    /// <summary>
+    /// Starts the game: loads NewMain, with the analytics manager that stays for the whole run, and
+    /// runs its first frame; when NewMain hands over to the dedicated server's scene, that one
+    /// starts its server in the next frames.
+    /// </summary>
+    public static void Start()
+    {
+        Engine.LoadScene("NewMain");
+        Engine.Build(() => Obj<UmengManager>("UmengManager"));
+        Engine.Step();
+        if (Engine.sceneName != "NewMain")
+        {
+            Engine.Step();
+            Engine.Step();
+        }
+    }
+
     static void NewMain()
     {
         MainCamera();
@@ -40,6 +57,7 @@ public static partial class Scenes
         Set(gameCenter, "_survivalLeaderboardIdIOSArray", new[] { "LEADERBOARD_ID_ORIGINAL_IOS", "LEADERBOARD_ID_SPACE_IOS" });
         Set(gameCenter, "_survivalLeaderboardIdAndroidArray", new[] { "LEADERBOARD_ID_ORIGINAL_ANDROID", "LEADERBOARD_ID_SPACE_ANDROID" });
         Obj<ClawRewardHelper>("ClawRewardHelper");
+        Obj<Example>("Example");
         GameManagers();
 
         Transform ui = Obj("UI").transform;

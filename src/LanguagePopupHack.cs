@@ -37,9 +37,11 @@ public class LanguagePopupHack : MonoBehaviour
 	{
 		if (UIPopupList.current.value == StringHelper.Localize("System Language"))
 			SelectSystemLanguage ();
-		
-		var idx = mList.items.IndexOf (UIPopupList.current.value);
-		LocalizationManager.CurrentLanguage = languages [idx];
+		else
+		{
+			var idx = mList.items.IndexOf (UIPopupList.current.value);
+			LocalizationManager.CurrentLanguage = languages [idx];
+		}
 		
 		// Re-localizes the label after the language change.
 		mList.items [0] = StringHelper.Localize("System Language");

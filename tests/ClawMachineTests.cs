@@ -41,6 +41,8 @@ public class ClawMachineTests
         Play.Start(1000);
         Play.Run("click Buttons ShowClawMachine", "click ClawMachine ClawButtonPressed");
         Assert.Equal(975, MoneyManager.currentCoins);
+        Assert.Contains("GameAnalytics: SpendCoins:ClawMachine = 25", Engine.log);
+        Assert.Contains("GameAnalytics: ClawMachine:Play = 975", Engine.log);
         Assert.True(Play.Find("Hanger").GetComponent<Animation>().IsPlaying("hanger_hover"));
         Assert.Equal(900f, PlayerPrefs.GetFloat("NEXT_FREE_TIME") - Time.time, 1);
         Assert.Contains("Timer: Prize Reset in: 00:14:59", Play.Screen());

@@ -47,6 +47,7 @@ public class FlyerShopTests
         Assert.Same(heron, FlyerSkinManager.currentFlyerItem);
         Assert.Equal(heron.id, FlyerItem.GetCurrentInUseFlyerID());
         Assert.Contains("ACHIEVEMENT_ID_UNLOCKED_SPACESHIPS_01", PlayGameServices.unlockedAchievements);
+        Assert.Contains("GameAnalytics: RedeemFlyerSkin:Heron", Engine.log);
         Assert.Contains("Tickets: x0", Play.Screen());
     }
 

@@ -108,6 +108,7 @@ public class DedicatedServerClientTests
         Assert.Contains(RemotePeers.sent, m => m.method == "RPCKillCountPlus" && m.target == "Bob");
         Assert.Contains(RemotePeers.sent, m => m.method == "RPCGenerateKillLoot" && m.target == "Bob");
         Assert.Contains("TopText: Bob killed Pilot", Play.Screen());
+        Assert.Contains("GameAnalytics: Die:Weapon:Dagger", Engine.log);
         Assert.Equal(1 + 3, Engine.Objects.Count(o => o.name == "Coin(Clone)"));
         Assert.NotNull(Engine.Objects.First(o => o.name == "Soul1(Clone)" && o.transform.root == _plane.transform && o.activeInHierarchy));
 

@@ -49,8 +49,7 @@ public static class Play
 
     public static void Load()
     {
-        Engine.LoadScene("NewMain");
-        Engine.Step();
+        Scenes.Start();
     }
 
     /// <summary>The game's web server on a free port of this machine, with the game pointed at it.</summary>

@@ -98,6 +98,7 @@ public class PracticeGameTests
         Assert.Equal((long)System.Math.Round(time * 100), PlayGameServices.scores.Single().value);
         Assert.Equal(1, PlayGameServices.achievementSteps["ACHIEVEMENT_ID_PLAYED_GAMES_01"]);
         Assert.Empty(PlayGameServices.unlockedAchievements);
+        Assert.Contains("GameAnalytics: Die:Original:Enemy:Bullet", Engine.log);
     }
 
     [Fact]

@@ -19,6 +19,7 @@ namespace I2.Loc
                 CurLanguageIdx = 0;
             else
                 CurLanguageIdx = (CurLanguageIdx + 1) % languages.Count;
+            LocalizationManager.CurrentLanguage = languages[CurLanguageIdx];
 
             // Re-schedules itself, so this repeats every 3 seconds.
             Invoke("test", 3);
