@@ -8,14 +8,14 @@ public static partial class Scenes
 {
     static readonly string[] BOSSES = { "Dinosaur", "Dandelion", "GiantHand", "Octopus", "OperaHouse", "PunkBoy", "EyeBall" };
 
-    static void GameManagers()
+    static GameObject GameManagers()
     {
         OnlineGameManager online = Obj<OnlineGameManager>("OnlineGameManager");
         online.startDedicateServer = Environment.GetEnvironmentVariable("DEDICATED_SERVER") == "1";
         online.playerPrefab = networkPrefabs["Player"] = Player();
         OnlineGameController controller = NetworkPrefab<OnlineGameController>("OnlineGameController");
         online.onlineGameControllerPrefab = controller.gameObject;
-        RoundPrefabs(controller);
+        GameObject spawner = RoundPrefabs(controller);
         Obj<StartGameManager>("StartGameManager");
         Obj<StartGame>("StartGame");
         Obj<StatsManager>("StatsManager");
@@ -24,6 +24,7 @@ public static partial class Scenes
         enemies.laserPrefab = Laser();
         enemies.bossPrefabs = Array.ConvertAll(BOSSES, Boss);
         Obj<CoinsGenerator>("CoinsGenerator").coinPrefab = Coin();
+        return spawner;
     }
 
     /// <summary>The main menu and the game-mode panel on the front page, the splash and the intro.</summary>

@@ -50,12 +50,13 @@ public static partial class Scenes
         return spawner.gameObject;
     }
 
-    static void RoundPrefabs(OnlineGameController controller)
+    static GameObject RoundPrefabs(OnlineGameController controller)
     {
         GameObject spawner = EnemySpawner();
         controller.enemySpawnerPrefab = spawner;
         Network<DSGameManager>("DSGameManager").enemySpawnerPrefab = spawner;
         Obj<RobotMaker>("RobotMaker").robotPrefab = Robot();
+        return spawner;
     }
 
     /// <summary>A robot: it looks like a plane (tagged Player, so touching it only pushes) and wields a weapon.</summary>

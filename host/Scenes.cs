@@ -58,7 +58,7 @@ public static partial class Scenes
         Set(gameCenter, "_survivalLeaderboardIdAndroidArray", new[] { "LEADERBOARD_ID_ORIGINAL_ANDROID", "LEADERBOARD_ID_SPACE_ANDROID" });
         Obj<ClawRewardHelper>("ClawRewardHelper");
         Obj<Example>("Example");
-        GameManagers();
+        GameObject spawner = GameManagers();
 
         Transform ui = Obj("UI").transform;
         Top(ui);
@@ -66,6 +66,7 @@ public static partial class Scenes
         GameScreens(ui);
         OnlineScreens(ui);
         RoundScreens(ui);
+        MatchScreens(ui, spawner);
         Shops(ui);
         ClawMachine(ui);
         Dialogs(ui);

@@ -197,6 +197,11 @@ public class UIEndingPanel : NetworkBehaviour {
                 playerScoreSlots[i].UpdateReadyBtnText();
             }
         }
+
+        // The server starts the next round once every plane is ready.
+        if (Network.isServer && MSGameManager.instance != null) {
+            MSGameManager.instance.CheckRestartGame();
+        }
     }
 
     public void LobbyManagerGoBack() {
