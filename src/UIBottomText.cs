@@ -1,32 +1,6 @@
 /// <summary>
-/// The text at the bottom of the screen. Set shows it, DoHide hides it, SetDuration shows it for that
-/// many seconds.
+/// The text at the bottom of the screen.
 /// </summary>
-public class UIBottomText : UITextWidget
+public class UIBottomText : UITextWidget<UIBottomText>
 {
-    static UIBottomText _instance;
-
-    protected override void Awake()
-    {
-        base.Awake();
-        _instance = this;
-    }
-
-    public static void Set(string text)
-    {
-        if (_instance != null)
-            _instance.ShowText(text, 0f);
-    }
-
-    public static void SetDuration(string text, float duration)
-    {
-        if (_instance != null)
-            _instance.ShowText(text, duration);
-    }
-
-    public static void DoHide()
-    {
-        if (_instance != null)
-            _instance.HideLabel();
-    }
 }

@@ -4,29 +4,9 @@ using UnityEngine;
 /// The emotion buttons of an online round; pressing one (OnEmotionClick) shows that emotion over
 /// the player's plane to everyone.
 /// </summary>
-public class UIEmotions : MonoBehaviour
+public class UIEmotions : UIPanel<UIEmotions>
 {
-    static UIEmotions _instance;
-
     public Sprite[] emotionSprites;
-
-    void Awake()
-    {
-        _instance = this;
-        gameObject.SetActive(false);
-    }
-
-    public static void Show()
-    {
-        if (_instance != null)
-            _instance.gameObject.SetActive(true);
-    }
-
-    public static void Hide()
-    {
-        if (_instance != null)
-            _instance.gameObject.SetActive(false);
-    }
 
     public static Sprite GetEmotionSprite(int emotionId)
     {

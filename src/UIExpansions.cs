@@ -3,16 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The expansions screen, with an info (UIWorldInfo) for each world; the active world's shows.
 /// </summary>
-public class UIExpansions : MonoBehaviour
+public class UIExpansions : UIPanel<UIExpansions>
 {
-    static UIExpansions _instance;
-
-    void Awake()
-    {
-        _instance = this;
-        gameObject.SetActive(false);
-    }
-
     public static void Toggle(bool isShown)
     {
         if (_instance == null)

@@ -4,19 +4,11 @@ using UnityEngine;
 /// <summary>
 /// The intro, shown for INTRO_DURATION seconds when played.
 /// </summary>
-public class UIIntro : MonoBehaviour
+public class UIIntro : UIPanel<UIIntro>
 {
     const float INTRO_DURATION = 3f;
 
-    static UIIntro _instance;
-
     public static bool isIntroPlaying { get; private set; }
-
-    void Awake()
-    {
-        _instance = this;
-        gameObject.SetActive(false);
-    }
 
     public static void PlayIntro()
     {

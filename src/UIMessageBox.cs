@@ -5,10 +5,8 @@ using UnityEngine.Events;
 /// A message box: a decision with OK and Cancel buttons, or a small message with OK alone. A press
 /// (OnOkClick, OnCancelClick) hides the box and runs that button's callback.
 /// </summary>
-public class UIMessageBox : MonoBehaviour
+public class UIMessageBox : UIPanel<UIMessageBox>
 {
-    static UIMessageBox _instance;
-
     public UILabel messageLabel;
     public UILabel okLabel;
     public UILabel cancelLabel;
@@ -16,12 +14,6 @@ public class UIMessageBox : MonoBehaviour
 
     UnityAction _onOk;
     UnityAction _onCancel;
-
-    void Awake()
-    {
-        _instance = this;
-        gameObject.SetActive(false);
-    }
 
     public static void ShowDecisionBox(string message, string okText, UnityAction onOk, string cancelText, UnityAction onCancel)
     {

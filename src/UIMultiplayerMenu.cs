@@ -5,27 +5,13 @@ using UnityEngine.Events;
 /// The multiplayer menu. Its online-game button (OnOnlineGameClick) raises onlineGameClickEvent,
 /// on which the host selection shows.
 /// </summary>
-public class UIMultiplayerMenu : MonoBehaviour
+public class UIMultiplayerMenu : UIPanel<UIMultiplayerMenu>
 {
     public static event UnityAction onlineGameClickEvent;
 
-    static UIMultiplayerMenu _instance;
-
-    void Awake()
-    {
-        _instance = this;
-        gameObject.SetActive(false);
-    }
-
-    public static void Show()
-    {
-        if (_instance != null)
-            _instance.gameObject.SetActive(true);
-    }
-
     public void OnOnlineGameClick()
     {
-        gameObject.SetActive(false);
+        Hide();
         if (onlineGameClickEvent != null)
             onlineGameClickEvent();
     }

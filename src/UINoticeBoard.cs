@@ -5,20 +5,12 @@ using UnityEngine.Events;
 /// A notice with one button. Pressing the button (OnButtonClick) hides the notice and runs its
 /// callback.
 /// </summary>
-public class UINoticeBoard : MonoBehaviour
+public class UINoticeBoard : UIPanel<UINoticeBoard>
 {
-    static UINoticeBoard _instance;
-
     public UILabel textLabel;
     public UILabel buttonLabel;
 
     UnityAction _callback;
-
-    void Awake()
-    {
-        _instance = this;
-        gameObject.SetActive(false);
-    }
 
     public static void Show(string text, UnityAction callback, string buttonText)
     {
@@ -27,13 +19,7 @@ public class UINoticeBoard : MonoBehaviour
         _instance.textLabel.text = text;
         _instance.buttonLabel.text = buttonText;
         _instance._callback = callback;
-        _instance.gameObject.SetActive(true);
-    }
-
-    public static void Hide()
-    {
-        if (_instance != null)
-            _instance.gameObject.SetActive(false);
+        Show();
     }
 
     public void OnButtonClick()

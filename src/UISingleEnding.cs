@@ -6,20 +6,12 @@ using UnityEngine;
 /// plays again; Home (OnHomeClick) goes back to the menu. A player joining the player's server
 /// while it shows starts the next round for both.
 /// </summary>
-public class UISingleEnding : MonoBehaviour
+public class UISingleEnding : UIPanel<UISingleEnding>
 {
     const float RESTART_DELAY = 1f;
 
-    static UISingleEnding _instance;
-
     public UILabel scoreLabel;
     public UILabel bestLabel;
-
-    void Awake()
-    {
-        _instance = this;
-        gameObject.SetActive(false);
-    }
 
     public static void Show(float score, float best)
     {
