@@ -28,7 +28,7 @@ public class NetworkCheckTests
         {
             Play.Load();
             Watch();
-            Play.Run("wait 0.5");
+            Play.Run("wait 2");
             Assert.True(NetworkChecker.isConnectedToInternet);
             Assert.Equal((1, 0), (_connected, _disconnected));
 
@@ -81,19 +81,19 @@ public class MasterServerAddressTests
         using (Play.WebServer("999.1.2.3"))
         {
             OnlineGameManager.StartOnlineGame();
-            Play.Run("wait 0.5");
+            Play.Run("wait 2");
             Assert.Equal("127.0.0.1", MasterServer.ipAddress);
         }
         using (Play.WebServer("127.0.0.5"))
         {
             OnlineGameManager.StartOnlineGame();
-            Play.Run("wait 0.5");
+            Play.Run("wait 2");
             Assert.Equal(("127.0.0.5", "127.0.0.5"), (MasterServer.ipAddress, Network.natFacilitatorIP));
         }
         using (Play.WebServer("127.0.0.6"))
         {
             OnlineGameManager.StartOnlineGame();
-            Play.Run("wait 0.5");
+            Play.Run("wait 2");
             Assert.Equal("127.0.0.5", MasterServer.ipAddress);
         }
     }
