@@ -61,7 +61,9 @@ public static partial class Scenes
             string cause = id < 2 ? causes[id] : id < 9 ? BOSSES[id - 2] : "Any";
             UIStatsItemSlot slot = Obj<UIStatsItemSlot>("Stat" + cause, side.transform);
             slot.slotID = id;
-            Set(slot, "_myLabel", slot.gameObject.AddComponent<UILabel>()).GetComponent<UILabel>().text = cause + ": ";
+            UILabel label = slot.gameObject.AddComponent<UILabel>();
+            label.text = cause + ": ";
+            Set(slot, "_myLabel", label);
             side.statSlots.Add(slot);
         }
 
