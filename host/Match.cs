@@ -42,6 +42,7 @@ public static partial class Scenes
         panel.finalEndingPageGO.SetActive(false);
         panel.readyBtn = Obj<Button>("Ready", panelGO.transform);
         Text("Label", panel.readyBtn.transform, "Ready");
+        panel.readyBtn.gameObject.SetActive(false);
         panel.appleBackBtn = Obj("AppleBack", panelGO.transform);
 
         UIOnlinePlayerScoreSlot slot = Obj<UIOnlinePlayerScoreSlot>("ScoreSlot");

@@ -74,6 +74,7 @@ public class ClawMachine : MonoBehaviour
 
     void Update()
     {
+        ClawRewardManager.UpdateResetTimer();
         if (GameManager.curState == State.ClawGame)
         {
             if (Input.GetKeyDown(KeyCode.Escape))

@@ -19,7 +19,7 @@ public class ClawRewardManager : MonoBehaviour
     public GameObject giftPrefab;
     public Transform dropPoint;
 
-    bool _isResetPending;
+    static bool _isResetPending;
 
     public static bool hasNewPrizes
     {
@@ -27,7 +27,11 @@ public class ClawRewardManager : MonoBehaviour
         set { PlayerPrefs.SetInt(PREF_HAS_NEW_PRIZES, value ? 1 : 0); }
     }
 
-    void Update()
+    /// <summary>
+    /// Called each frame by the claw machine, which runs while its machine is closed, so the reset
+    /// is seen from the front page too.
+    /// </summary>
+    public static void UpdateResetTimer()
     {
         float secondsLeft = ClawMachine.nextFreeTime - Time.time;
         ClawMachine.UpdateTimer(TimeSpan.FromSeconds(Math.Max(0f, secondsLeft)));

@@ -32,6 +32,14 @@ public class GameManager : MonoBehaviour
         get { return ScoreManager.GetMyScore(ExpansionManager.curActiveWorld) / 100f; }
     }
 
+    /// <summary>
+    /// The scene, at start or after a game, opens on the front page.
+    /// </summary>
+    void Awake()
+    {
+        curState = State.Frontpage;
+    }
+
     void Update()
     {
         if (_isSingleGame && isGameStarted)

@@ -198,7 +198,6 @@ public class UIFlyerShop : UIShop
 				if (iPage.pageRank <= 0) continue;
 
 				UIFlyerShopPage iPlusOnePage = _pages[i + 1];
-				if (iPlusOnePage.pageRank <= 0) continue;
 				if (iPage.pageRank > iPlusOnePage.pageRank)
 				{
 					UIFlyerShopPage temp = iPlusOnePage;

@@ -38,6 +38,10 @@ public class UIFrontpageButtons : MonoBehaviour {
 		ToggleClawMachineNew(false);
 	}
 
+	void Start() {
+		TokenManager.CheckToggleShopNew();
+	}
+
 	/// <summary>
 	/// These static toggles use the lazily found instance. They need all four GameObjects assigned
 	/// in the inspector.

@@ -80,12 +80,14 @@ public class ClawMachineTests
     public void FreeTimeGrowsAndItsResetBringsNewPrizes()
     {
         Play.Start(100);
-        Play.Run("click Buttons ShowClawMachine", "click ClawMachine ClawButtonPressed", "click ClawMachine ClawButtonPressed", "wait 901");
-        Assert.True(ClawRewardManager.hasNewPrizes);
-        Assert.True(UIFrontpageButtons.instance.clawMachineGO.activeSelf);
+        Play.Run("click Buttons ShowClawMachine", "click ClawMachine ClawButtonPressed", "click ClawMachine ClawButtonPressed", "wait 6");
         if (Play.Find("Gift(Clone)") != null)
             Play.Run("click Gift(Clone) OnClick");
-        Play.Run("click ClawMachine ClawButtonPressed");
+        Play.Run("key Escape", "wait 900");
+        Assert.Null(Play.Find("Machine"));
+        Assert.True(ClawRewardManager.hasNewPrizes);
+        Assert.NotNull(Play.Find("ClawMachineNew"));
+        Play.Run("click Buttons ShowClawMachine", "click ClawMachine ClawButtonPressed");
         Assert.Equal(2, PlayerPrefs.GetInt("TOTAL_FREE_GAME"));
         Assert.Equal(3600f, PlayerPrefs.GetFloat("NEXT_FREE_TIME") - Time.time, 1);
     }

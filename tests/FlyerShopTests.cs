@@ -19,20 +19,19 @@ public class FlyerShopTests
     }
 
     [Fact]
-    public void PagesGoByRankThenKeysWithTheClawPageLast()
+    public void PagesRunFromTheKeysThroughTheRanksToTheClawPageWithTheBonusOnTheLastRank()
     {
         Assert.Contains("FlyerShopPage(Clone)15/Title: Survive", Play.Screen());
         Assert.Contains("FlyerShopPage(Clone)15/Info: 15 seconds", Play.Screen());
+        Play.Run("click FlyerShop PreButtonOnClick", "click FlyerShop PreButtonOnClick");
         var pages = new System.Collections.Generic.List<string> { PageName() };
         for (int i = 0; i < 8; i++)
         {
             Play.Run("click FlyerShop NextButtonOnClick");
             if (PageName() != pages.Last())
-                pages.Add(PageName());
+                pages.Add(PageName() + (Play.Find("RedeemBonus") != null ? " Bonus" : ""));
         }
-        Assert.Equal(new[] { "15", "25", "35", "45", "55", "KEY_LIKE", "KEY_RATE", "KEY_CLAW" }, pages.Select(p => p.Replace("FlyerShopPage(Clone)", "")));
-        Play.Run("click FlyerShop PreButtonOnClick");
-        Assert.EndsWith("KEY_RATE", PageName());
+        Assert.Equal(new[] { "KEY_LIKE", "KEY_RATE", "15", "25", "35", "45", "55 Bonus", "KEY_CLAW" }, pages.Select(p => p.Replace("FlyerShopPage(Clone)", "")));
     }
 
     [Fact]
@@ -69,13 +68,11 @@ public class FlyerShopTests
     [Fact]
     public void LikePageUnlocksItsShipAndClawPageOpensTheClawMachine()
     {
-        for (int i = 0; i < 5; i++)
-            Play.Run("click FlyerShop NextButtonOnClick");
-        Play.Run("click FlyerShopSlotBig(Clone) OnClick");
+        Play.Run("click FlyerShop PreButtonOnClick", "click FlyerShop PreButtonOnClick", "click FlyerShopSlotBig(Clone) OnClick");
         Assert.True(FlyerDatabase.GetItem("Big Thumb").hasOwned);
         Assert.Contains("Application.OpenURL: https://example.com/like", Engine.log);
 
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < 7; i++)
             Play.Run("click FlyerShop NextButtonOnClick");
         Play.Run("click FlyerShopSlot(Clone) OnClick", "click FlyerShop OnRedeemButtonClick");
         Assert.Equal(State.ClawGame, GameManager.curState);

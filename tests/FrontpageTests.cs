@@ -50,14 +50,15 @@ public class FrontpageTests
     }
 
     [Fact]
-    public void NewMarkersShowAsTheirTogglesSay()
+    public void ShopMarkerShowsBackOnTheMenuWhenAGameEarnedATicket()
     {
-        Assert.NotNull(Play.Find("ClawMachineNew"));
         Assert.Null(Play.Find("ShopNew"));
-        UIFrontpageButtons.ToggleShopNew(true);
-        UIFrontpageButtons.ToggleClawMachineNew(false);
+        Play.Run("click MainMenu OnStartGameClick", "wait 0.1");
+        OnlineGameManager.myPlane.SetInvulnerable(16f);
+        Play.Run("wait 16");
+        OnlineGameManager.QuitGame();
+        Play.Run("wait 0.1");
         Assert.NotNull(Play.Find("ShopNew"));
-        Assert.Null(Play.Find("ClawMachineNew"));
     }
 
     [Fact]

@@ -39,7 +39,7 @@ public class HelperTests
     public void HostStartsAndStopsOnQuit()
     {
         var start = new ProcessStartInfo("dotnet", "Host.dll") { RedirectStandardInput = true, RedirectStandardOutput = true };
-        start.Environment["PLAYERPREFS_FILE"] = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        start.Environment["PLAYERPREFS_FILE"] = Path.GetTempFileName();
         using (Process host = Process.Start(start))
         {
             host.StandardInput.WriteLine("quit");

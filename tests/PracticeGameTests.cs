@@ -43,6 +43,7 @@ public class PracticeGameTests
         plane.SetInvulnerable(60f);
         Play.Run("wait 1");
         Assert.Contains("GamePlay/Score: 1.08", Play.Screen());
+        Assert.DoesNotContain("Ready/Label", Play.Screen());
         Animation view = plane.GetComponentInChildren<PlaneView>().GetComponent<Animation>();
         Assert.False(view.IsPlaying("blink"));
         Assert.True(Count("Bullet(Clone)") >= 10);
@@ -185,6 +186,7 @@ public class PracticeGameTests
         Assert.False(AudioManager.isActionMusicPlaying);
         Assert.Equal(1, Engine.log.Count(l => l == "Network: disconnected"));
         Assert.NotNull(Play.Find("MainMenu"));
+        Assert.Equal(State.Frontpage, GameManager.curState);
         Assert.Null(Play.Find("Player(Clone)"));
     }
 }

@@ -67,7 +67,7 @@ namespace UnityEngine
 
         public static void Load(string path)
         {
-            if (!File.Exists(path))
+            if (!File.Exists(path) || new FileInfo(path).Length == 0)
                 return;
             var saved = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(path));
             foreach (KeyValuePair<string, string[]> entry in saved)
