@@ -87,8 +87,9 @@ public static partial class Scenes
     {
         UIMultiEnding ending = Obj<UIMultiEnding>("MultiEnding", ui);
         ending.resultsLabel = Label("Results", ending.transform);
-        UIKillingSpree spree = Obj<UILabel>("KillingSpree", ui).gameObject.AddComponent<UIKillingSpree>();
-        spree.gameObject.AddComponent<Animation>().AddClip("spree", 1f);
+        UILabel spreeLabel = Obj<UILabel>("KillingSpree", ui);
+        spreeLabel.gameObject.AddComponent<UIKillingSpree>();
+        spreeLabel.gameObject.AddComponent<Animation>().AddClip("spree", 1f).shows = spreeLabel;
         UIEmotions emotions = Obj<UIEmotions>("Emotions", ui);
         emotions.emotionSprites = new Sprite[4];
         for (int i = 0; i < emotions.emotionSprites.Length; i++)

@@ -362,7 +362,7 @@ public class DSGameManager : MonoBehaviour
 			                               serverShipItemId));
 			return;
 		}
-		FlyerSkinManager.SetCurrentFlyerSkin (FlyerDatabase.GetItem (serverShipItemId), false);
+		FlyerSkinManager.SetCurrentFlyerSkin (FlyerDatabase.GetItem (serverShipItemId), true);
 		if (UnityStandardAssets.Network.LobbyManager.isTVOSConnection) {
 			TVOSClientController.SetShipSprite(FlyerSkinManager.currentFlyerItem.sprite);
 		}

@@ -7,6 +7,7 @@ public static class GameModeManager
     public static void GoToSingleMode()
     {
         OnlineGameManager.isOnlineMode = false;
+        UIMultiplayerMenu.Hide();
         UIMainMenu.DoShow();
     }
 

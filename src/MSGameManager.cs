@@ -377,7 +377,7 @@ public class MSGameManager : MonoBehaviour
         }
         else
         {
-            FlyerSkinManager.SetCurrentFlyerSkin(FlyerDatabase.GetItem(serverShipItemId), false);
+            FlyerSkinManager.SetCurrentFlyerSkin(FlyerDatabase.GetItem(serverShipItemId), true);
 
             if (UnityStandardAssets.Network.LobbyManager.isTVOSConnection)
             {

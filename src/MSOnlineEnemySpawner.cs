@@ -122,6 +122,8 @@ public class MSOnlineEnemySpawner : MonoBehaviour {
 
 
 			if (Time.time > nextWeaponLootTime) {
+				// One loot at a time: one that nobody took goes as the next appears.
+				DestroyWeaponLoot ();
 				weaponLootGO = Network.Instantiate (weaponLootPrefab, CoinsGenerator.GetCoinSpawnPos(), Quaternion.identity, 0) as GameObject;
 				nextWeaponLootTime += WEAPON_LOOT_INTERVAL;
 			}
@@ -129,6 +131,12 @@ public class MSOnlineEnemySpawner : MonoBehaviour {
 		else if (Time.time > enableCoinMakerTime && !coinMaker.gameObject.activeSelf) {
 			coinMaker.gameObject.SetActive (true);
 		}
+	}
+
+	// A loot made in the frame that ends the round goes with the spawner.
+	void OnDestroy ()
+	{
+		DestroyWeaponLoot ();
 	}
 
 	public void DestroyWeaponLoot ()

@@ -243,9 +243,10 @@ public class OnlineGameController : MonoBehaviour
         {
             Debug.Log("OnlineGameController:RestartGame()");
         }
-        // Enemies are cleared on all peers before plane numbers are reset and the next round
-        // starts.
+        // Enemies and the ending are cleared on all peers before plane numbers are reset and the
+        // next round starts.
         _instance.RPCDespawnAllEnemy();
+        _instance.RPCHideEndingPanel();
 
         MSOnlinePlane.ResetPlaneNumber();
         StartGame();
@@ -433,12 +434,12 @@ public class OnlineGameController : MonoBehaviour
             Debug.LogWarning(string.Format("QOGameManager:OnStartClient - Ship item not found for serverShipItemId={0}", serverShipItemId));
             return;
         }
-        FlyerSkinManager.SetCurrentFlyerSkin(FlyerDatabase.GetItem(serverShipItemId), false);
+        FlyerSkinManager.SetCurrentFlyerSkin(FlyerDatabase.GetItem(serverShipItemId), true);
         
         // TVOS 연결 시 함선 이미지 동기화
         if (UnityStandardAssets.Network.LobbyManager.isTVOSConnection)
         {
-            // Uses currentShipItem, which SetShip above has just changed.
+            // Uses the player's own ship: the multiplayer call above leaves the current flyer as it was.
             TVOSClientController.SetShipSprite(FlyerSkinManager.currentFlyerItem.sprite);
         }
 

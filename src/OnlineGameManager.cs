@@ -330,6 +330,7 @@ public class OnlineGameManager : MonoBehaviour
 
 	public void StartServer ()
 	{
+		UIMainMenu.HideMenus ();
 		if (_connectingTimeOutCoroutine != null) {
 			StopCoroutine (_connectingTimeOutCoroutine);
 		}

@@ -10,6 +10,8 @@ public abstract class OnlineLootBase : MonoBehaviour
 
     public void DestorySelf()
     {
+        // Its buffered instantiation goes too, so players who join later do not get it.
+        Network.RemoveRPCs(GetComponent<NetworkView>().viewID);
         Network.Destroy(gameObject);
     }
 }

@@ -33,6 +33,8 @@ public class UIHostSelection : UIBase {
     private void OnConnectedToServer() {
         UINoticeBoard.Hide();
         Hide();
+        UIMainMenu.HideMenus();
+        GameManager.SetState(State.Gaming);
     }
     private void OnFailedToConnect(NetworkConnectionError error) {
         UINoticeBoard.Show("Failed connecting to selected host. Try refresh list and reconnect.", null, "OK");

@@ -24,11 +24,20 @@ public class UIMainMenu : MonoBehaviour
 
     public static void DoStartGameClick()
     {
+        HideMenus();
+        OnlineGameManager.StartOnlineGame();
+    }
+
+    /// <summary>
+    /// No menu shows while a game plays: the main menu, the multiplayer menu and the front page hide.
+    /// </summary>
+    public static void HideMenus()
+    {
         if (_instance != null)
             _instance.gameObject.SetActive(false);
+        UIMultiplayerMenu.Hide();
         if (UIFrontpage.instance != null)
             UIFrontpage.Toggle(false);
-        OnlineGameManager.StartOnlineGame();
     }
 
     public void OnStartGameClick()

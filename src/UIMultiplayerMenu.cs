@@ -9,6 +9,13 @@ public class UIMultiplayerMenu : UIPanel<UIMultiplayerMenu>
 {
     public static event UnityAction onlineGameClickEvent;
 
+    protected override void Awake()
+    {
+        base.Awake();
+        // Back from the host list, which this menu opened, shows this menu again.
+        UIHostSelection.backClickEvent = Show;
+    }
+
     public void OnOnlineGameClick()
     {
         Hide();

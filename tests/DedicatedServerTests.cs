@@ -111,10 +111,13 @@ public class DedicatedServerRoundTests
         TwoInARound();
         NetworkViewID spawner = Play.Find("MSOnlineEnemySpawner(Clone)").GetComponent<NetworkView>().viewID;
         int ends = Sent("RPCPrepareEndMSGame"), starts = Sent("RPCPrepareRestartLanGame"), endings = Sent("RPCShowEndingPanel");
+        Play.Run("wait 10");
+        Assert.Single(Engine.Objects, o => o.name == "WeaponLoot(Clone)");
         Play.Run("peer rpc Ann Ann RPCSetScore 12.5", "peer rpc Bob Bob RPCSetScore 10", "peer rpc Ann Ann RPCDoDying False", "peer rpc Bob Bob RPCDoDying False");
         Assert.Equal(ends + 1, Sent("RPCPrepareEndMSGame"));
         Assert.Null(Play.Find("MSOnlineEnemySpawner(Clone)"));
-        Assert.DoesNotContain(RemotePeers.buffer, m => m.view == spawner);
+        Assert.DoesNotContain(RemotePeers.buffer, m => m.view == spawner || m.target == "WeaponLoot(Clone)");
+        Assert.Null(Play.Find("WeaponLoot(Clone)"));
         Assert.Equal((1, 0), (Plane("Ann").totalWinCount, Plane("Bob").totalWinCount));
         Play.Run("wait 2");
         Assert.Equal(endings + 1, Sent("RPCShowEndingPanel"));

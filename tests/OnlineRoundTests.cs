@@ -39,7 +39,7 @@ public class DedicatedServerClientTests
         StartRound();
         Assert.Equal((true, State.Gaming, true), (AudioManager.isActionMusicPlaying, GameManager.curState, GameManager.isGameStarted));
         Server("DSGameManager(Clone) RPCSetGameWorld 5 1", "MSOnlineEnemySpawner(Clone) RPCEnableBulletLocalGeneration 42", "MSOnlineEnemySpawner(Clone) RPCSetlocalBulletNum 6");
-        Assert.Equal((5, World.Space), (FlyerSkinManager.currentFlyerItem.id, ExpansionManager.curActiveWorld));
+        Assert.Equal((1, -1, World.Space), (FlyerSkinManager.currentFlyerItem.id, FlyerItem.GetCurrentInUseFlyerID(), ExpansionManager.curActiveWorld));
         Play.Run("wait 1");
         Assert.Equal(6, Engine.Objects.Count(o => o.name == "Bullet(Clone)" && o.activeInHierarchy));
 
@@ -124,13 +124,14 @@ public class DedicatedServerClientTests
         UILabel spree = Play.Find("KillingSpree").GetComponent<UILabel>();
         Play.Run("peer rpc Bob Pilot RPCKillCountPlus");
         Assert.Equal((1, 3), (_plane.killcount, MoneyManager.currentCoins));
-        Assert.Equal("First Blood", spree.text);
-        Assert.True(spree.GetComponent<Animation>().isPlaying);
+        Assert.Contains("KillingSpree: First Blood", Play.Screen());
         Play.Run("peer rpc Bob Pilot RPCKillCountPlus");
         Assert.Equal("First Blood", spree.text);
         Play.Run("peer rpc Bob Pilot RPCKillCountPlus");
         Assert.Equal("Killing Spree", spree.text);
         Assert.Equal(3, KillManager.totalKill);
+        Play.Run("wait 1.1");
+        Assert.DoesNotContain("KillingSpree", Play.Screen());
         Assert.Contains(RemotePeers.sent, m => m.method == "RPCSetKillCount" && (int)m.args[0] == 3);
     }
 
@@ -265,6 +266,7 @@ public class OwnServerRoundTests
         Assert.Equal(restarts + 1, Sent("RPCPrepareRestartLanGame"));
         Assert.Equal(0, bob.totalWinCount);
         Assert.Equal(PlaneStats.Gaming, _plane.myStats);
+        Assert.Null(Play.Find("MultiEnding"));
     }
 
     [Fact]

@@ -158,8 +158,9 @@ public class QuickMatchTests
     [Fact]
     public void AJoinThatAnswersSpawnsThePlayersPlane()
     {
-        Play.Run("room 1-Ann 1 4 - 90 silent", "room 2-Bob 1 4 - 30", "click MainMenu OnStartGameClick", "wait 2.2");
+        Play.Run("room 1-Ann 1 4 - 90 silent", "room 2-Bob 1 4 - 30", "click GameMode OnMultiModeClick", "click MainMenu OnStartGameClick", "wait 2.2");
         Assert.True(Network.isClient);
+        Assert.Null(Play.Find("MultiplayerMenu"));
         Assert.DoesNotContain("MiddleText", Play.Screen());
         Assert.Null(Play.Find("CancelConnect"));
         NetworkMessage attributes = RemotePeers.sent.Single(m => m.method == "RPCSetUpAttributes");
@@ -205,6 +206,8 @@ public class HostSelectionTests
         Assert.True(Network.isClient);
         Assert.Null(Play.Find("HostSelection"));
         Assert.Null(Play.Find("NoticeBoard"));
+        Assert.Null(Play.Find("FrontPage"));
+        Assert.Equal(State.Gaming, GameManager.curState);
     }
 
     [Fact]
@@ -219,12 +222,10 @@ public class HostSelectionTests
     }
 
     [Fact]
-    public void QuickGameStartsAndBackRaisesItsEvent()
+    public void QuickGameStartsAndBackShowsTheMultiplayerMenuAgain()
     {
-        int backs = 0;
-        UIHostSelection.backClickEvent = () => backs++;
         Play.Run("click HostSelection OnBackClick");
-        Assert.Equal(1, backs);
+        Assert.NotNull(Play.Find("MultiplayerMenu"));
         Assert.Null(Play.Find("HostSelection"));
 
         Play.Run("click GameMode OnMultiModeClick", "click MultiplayerMenu OnOnlineGameClick", "click HostSelection OnQuickGameClick");

@@ -164,6 +164,7 @@ public class PracticeGameTests
         Play.Run("click GameMode OnSingleModeClick");
         Assert.False(OnlineGameManager.isOnlineMode);
         Assert.Null(Play.Find("GameMode"));
+        Assert.Null(Play.Find("MultiplayerMenu"));
         Assert.NotNull(Play.Find("MainMenu"));
 
         OnlineGameManager.isOnlineMode = true;

@@ -1,8 +1,9 @@
 // Stands in for the Unity engine: the legacy Animation component, without drawing. Its clips are
 // assets the host adds (AddClip: name, length and the method its end event calls, as an
-// AnimationEvent would). A clip plays for its length divided by its speed, stopping the others of
-// its layer; Loop and ClampForever clips play until stopped; a queued clip starts when its layer is
-// free. Renderer, SpriteRenderer and ParticleSystem only hold their values.
+// AnimationEvent would; shows: a component whose enabled flag the clip turns on while it plays). A
+// clip plays for its length divided by its speed, stopping the others of its layer; Loop and
+// ClampForever clips play until stopped; a queued clip starts when its layer is free. Renderer,
+// SpriteRenderer and ParticleSystem only hold their values.
 using System;
 using System.Collections.Generic;
 
@@ -32,6 +33,7 @@ namespace UnityEngine
         public int layer;
         public WrapMode wrapMode;
         public string endEvent;
+        public Behaviour shows;
         [NonSerialized] internal float time;
         [NonSerialized] internal bool playing;
     }
@@ -83,6 +85,8 @@ namespace UnityEngine
             _queue.RemoveAll(q => q.layer == state.layer);
             state.time = 0;
             state.playing = true;
+            if (state.shows != null)
+                state.shows.enabled = true;
             return true;
         }
 
@@ -119,6 +123,8 @@ namespace UnityEngine
                 if (state.length <= 0 || state.time < state.length || state.wrapMode == WrapMode.Loop || state.wrapMode == WrapMode.ClampForever)
                     continue;
                 state.playing = false;
+                if (state.shows != null)
+                    state.shows.enabled = false;
                 if (!string.IsNullOrEmpty(state.endEvent))
                     gameObject.SendMessage(state.endEvent, SendMessageOptions.DontRequireReceiver);
                 AnimationState next = _queue.Find(q => q.layer == state.layer);
