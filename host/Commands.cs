@@ -133,7 +133,7 @@ public static class Commands
 
     /// <summary>
     /// What the screen shows: the state, every active label's text (without NGUI's colour codes),
-    /// every shown sprite, and the toast.
+    /// every shown sprite (a world sprite with its position), and the toast.
     /// </summary>
     static void Show()
     {
@@ -154,12 +154,18 @@ public static class Commands
             else if (sprite != null && sprite.enabled && sprite.spriteName.Length > 0)
                 text = "(" + sprite.spriteName + ")";
             else if (spriteRenderer != null && spriteRenderer.enabled && spriteRenderer.sprite != null)
-                text = "<" + spriteRenderer.sprite.name + ">";
+                text = "<" + spriteRenderer.sprite.name + "> at " + Position(go.transform.position);
             if (!string.IsNullOrEmpty(text))
                 Console.WriteLine((go.transform.parent != null ? go.transform.parent.name + "/" : string.Empty) + go.name + ": " + Regex.Replace(text, @"\[([0-9a-fA-F]{6}|-)\]", string.Empty));
         }
         if (EtceteraComboManager.toast != null)
             Console.WriteLine("Toast: " + EtceteraComboManager.toast);
+    }
+
+    /// <summary>A world position to two decimals, e.g. (1.25, -2.00).</summary>
+    static string Position(Vector3 p)
+    {
+        return string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00})", Math.Round(p.x, 2) + 0.0, Math.Round(p.y, 2) + 0.0);
     }
 
     /// <summary>

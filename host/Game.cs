@@ -107,9 +107,16 @@ public static partial class Scenes
         return Prefab(go);
     }
 
+    /// <summary>Missing art: a blank sprite named after what it stands for.</summary>
+    static void Placeholder(GameObject go, string sprite)
+    {
+        go.AddComponent<SpriteRenderer>().sprite = new Sprite { name = sprite };
+    }
+
     static GameObject Bullet()
     {
         GameObject go = Obj("Bullet");
+        Placeholder(go, "bullet");
         go.tag = "Bullet";
         go.AddComponent<CircleCollider2D>().radius = 0.1f;
         go.AddComponent<Rigidbody2D>();
@@ -121,6 +128,7 @@ public static partial class Scenes
     static GameObject Laser()
     {
         GameObject go = Obj("Laser");
+        Placeholder(go, "laser");
         go.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, 12f);
         go.AddComponent<KillerScript>().killerId = 1;
         go.AddComponent<LaserLogic>();
@@ -132,6 +140,7 @@ public static partial class Scenes
     static GameObject Boss(string name)
     {
         GameObject go = Obj(name);
+        Placeholder(go, name.ToLowerInvariant());
         go.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
         go.AddComponent<Rigidbody2D>();
         go.AddComponent<KillerScript>().killerId = Array.IndexOf(BOSSES, name) + 2;
@@ -141,6 +150,7 @@ public static partial class Scenes
     static GameObject Coin()
     {
         GameObject go = Obj("Coin");
+        Placeholder(go, "coin");
         go.tag = "Coin";
         go.AddComponent<CircleCollider2D>().radius = 0.2f;
         go.GetComponent<CircleCollider2D>().isTrigger = true;

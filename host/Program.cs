@@ -1,5 +1,6 @@
-// Starts the game the way the engine would: loads the PlayerPrefs, registers the scenes, loads
-// NewMain, then runs the player's commands from standard input until quit or the end of input.
+// Starts the game the way the engine would: loads the PlayerPrefs (and, beside them, what the Play
+// Games service keeps), registers the scenes, loads NewMain, then runs the player's commands from
+// standard input until quit or the end of input.
 using System;
 using System.IO;
 using UnityEngine;
@@ -11,6 +12,7 @@ public static class Program
         string prefsFile = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "plane-game", "PlayerPrefs.json");
         PlayerPrefs.Load(prefsFile);
+        Prime31.PlayGameServices.KeepIn(prefsFile + ".playgames.json");
         Scenes.Register();
         Scenes.Start();
         string line;

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -10,18 +9,7 @@ public class DedicatedServerTests
 {
     static string RunServer(string args, string commands)
     {
-        var start = new ProcessStartInfo("dotnet", "Host.dll " + args) { RedirectStandardInput = true, RedirectStandardOutput = true };
-        start.Environment["DEDICATED_SERVER"] = "1";
-        start.Environment["PLAYERPREFS_FILE"] = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        start.Environment["GAME_SERVER_URL"] = "http://127.0.0.1:9/";
-        using (Process host = Process.Start(start))
-        {
-            host.StandardInput.Write(commands);
-            host.StandardInput.Close();
-            string output = host.StandardOutput.ReadToEnd();
-            Assert.True(host.WaitForExit(30000));
-            return output;
-        }
+        return Play.Host(commands, Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), args, true);
     }
 
     [Fact]

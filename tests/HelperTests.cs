@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -38,15 +37,7 @@ public class HelperTests
     [Fact]
     public void HostStartsAndStopsOnQuit()
     {
-        var start = new ProcessStartInfo("dotnet", "Host.dll") { RedirectStandardInput = true, RedirectStandardOutput = true };
-        start.Environment["PLAYERPREFS_FILE"] = Path.GetTempFileName();
-        using (Process host = Process.Start(start))
-        {
-            host.StandardInput.WriteLine("quit");
-            host.StandardOutput.ReadToEnd();
-            Assert.True(host.WaitForExit(30000));
-            Assert.Equal(0, host.ExitCode);
-        }
+        Play.Host("quit\n", Path.GetTempFileName());
     }
 }
 

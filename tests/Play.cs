@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -61,6 +62,28 @@ public static class Play
         probe.Stop();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
         return GameServer.Start(port, masterServerIp);
+    }
+
+    /// <summary>
+    /// Runs the host as its own process, as the README starts it, on that PlayerPrefs file with these
+    /// commands; it must end cleanly. Returns what it printed.
+    /// </summary>
+    public static string Host(string commands, string prefsFile, string args = "", bool dedicatedServer = false)
+    {
+        var start = new ProcessStartInfo("dotnet", ("Host.dll " + args).Trim()) { RedirectStandardInput = true, RedirectStandardOutput = true };
+        start.Environment["PLAYERPREFS_FILE"] = prefsFile;
+        start.Environment["GAME_SERVER_URL"] = "http://127.0.0.1:9/";
+        if (dedicatedServer)
+            start.Environment["DEDICATED_SERVER"] = "1";
+        using (Process host = Process.Start(start))
+        {
+            host.StandardInput.Write(commands);
+            host.StandardInput.Close();
+            string output = host.StandardOutput.ReadToEnd();
+            Assert.True(host.WaitForExit(30000));
+            Assert.Equal(0, host.ExitCode);
+            return output;
+        }
     }
 
     public static void Run(params string[] commands)

@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using I2.Loc;
 using Prime31;
 using UnityEngine;
@@ -66,6 +68,19 @@ public class LeaderboardTests
         Play.Run("wait 31", "pause", "resume", "wait 0.1");
         Assert.Equal(900, PlayGameServices.scores.Single().value);
         Assert.False(PlayerPrefs.HasKey("GameCenterPlayGamesCachedScoreOriginal"));
+    }
+
+    [Fact]
+    public void ARestartKeepsWhatTheServiceWasSentAndTheChosenLanguage()
+    {
+        string prefs = Path.GetTempFileName();
+        string first = Play.Host("click Buttons ShowSettings\nclick Languages set_value French\nclick MainMenu OnStartGameClick\nwait 8\nshow\n", prefs);
+        string best = Regex.Match(first, "SingleEnding/Best: Best: (.+)").Groups[1].Value.Trim();
+        Assert.Contains("ACHIEVEMENT_ID_PLAYED_GAMES_01 at 1 steps", first);
+        string second = Play.Host("click Buttons ShowSettings\nwait 0.1\nshow\nclick MainMenu OnStartGameClick\nwait 8\n", prefs);
+        Assert.Contains("LocalizationManager: language French", second);
+        Assert.Contains("Row1/Score: " + best, second);
+        Assert.Contains("ACHIEVEMENT_ID_PLAYED_GAMES_01 at 2 steps", second);
     }
 
     [Fact]

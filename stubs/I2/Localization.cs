@@ -1,6 +1,7 @@
 // Stands in for the I2 Localization plug-in, with one language source: the table
-// Resources/I2Languages.csv (a Key column, then a column per language). The current language starts
-// as the system's when the table has it, else the first; a term translates into it.
+// Resources/I2Languages.csv (a Key column, then a column per language). The current language is kept
+// in PlayerPrefs; it starts as the kept one, else the system's when the table has it, else the first;
+// a term translates into it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,6 +12,7 @@ namespace I2.Loc
         static List<string> _languages;
         static Dictionary<string, string[]> _terms;
         static string _current;
+        const string PREF_LANGUAGE = "I2 Language";
 
         static void Load()
         {
@@ -38,13 +40,15 @@ namespace I2.Loc
                 if (_current == null)
                 {
                     string system = GetSupportedLanguage(Application.systemLanguage.ToString());
-                    _current = string.IsNullOrEmpty(system) ? _languages[0] : system;
+                    _current = _languages.Contains(PlayerPrefs.GetString(PREF_LANGUAGE)) ? PlayerPrefs.GetString(PREF_LANGUAGE)
+                        : string.IsNullOrEmpty(system) ? _languages[0] : system;
                 }
                 return _current;
             }
             set
             {
                 _current = value;
+                PlayerPrefs.SetString(PREF_LANGUAGE, value);
                 Debug.Log("LocalizationManager: language " + value);
             }
         }

@@ -1,9 +1,12 @@
 // Stands in for Prime31's Play Game Services plug-in and the service behind it. It signs the player
 // in when asked (unless signInAvailable is off), keeps the scores and achievement steps it is sent
-// while signed in, and answers leaderboard requests from what it keeps, through GPGManager's events
-// in the next frame.
+// while signed in, in the file the host names (KeepIn), and answers leaderboard requests from what
+// it keeps, through GPGManager's events in the next frame.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 using UnityEngine;
 
 namespace Prime31
@@ -23,7 +26,7 @@ namespace Prime31
         public string displayName;
         public long value;
         public long rank;
-        internal DateTime submitted;
+        [JsonInclude] internal DateTime submitted;
 
         public override string ToString()
         {
@@ -67,6 +70,36 @@ namespace Prime31
         public static readonly HashSet<string> unlockedAchievements = new HashSet<string>();
 
         static bool _signedIn;
+        static string _file;
+
+        sealed class Kept
+        {
+            public List<GPGScore> scores;
+            public Dictionary<string, int> achievementSteps;
+            public HashSet<string> unlockedAchievements;
+        }
+
+        static readonly JsonSerializerOptions JSON = new JsonSerializerOptions { IncludeFields = true };
+
+        /// <summary>Reads what the service kept in the file, and keeps what it is sent there. For the host.</summary>
+        public static void KeepIn(string file)
+        {
+            _file = file;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+            if (!File.Exists(file))
+                return;
+            Kept kept = JsonSerializer.Deserialize<Kept>(File.ReadAllText(file), JSON);
+            scores.AddRange(kept.scores);
+            foreach (KeyValuePair<string, int> steps in kept.achievementSteps)
+                achievementSteps[steps.Key] = steps.Value;
+            unlockedAchievements.UnionWith(kept.unlockedAchievements);
+        }
+
+        static void Save()
+        {
+            if (_file != null)
+                File.WriteAllText(_file, JsonSerializer.Serialize(new Kept { scores = scores, achievementSteps = achievementSteps, unlockedAchievements = unlockedAchievements }, JSON));
+        }
 
         public static void attemptSilentAuthentication()
         {
@@ -103,6 +136,7 @@ namespace Prime31
                 return;
             }
             scores.Add(new GPGScore { leaderboardId = leaderboardId, playerId = PLAYER_ID, displayName = PLAYER_NAME, value = score, submitted = DateTime.UtcNow });
+            Save();
             Debug.Log("PlayGameServices: score " + score + " submitted to " + leaderboardId);
         }
 
@@ -144,6 +178,7 @@ namespace Prime31
                 return;
             achievementSteps.TryGetValue(achievementId, out int steps);
             achievementSteps[achievementId] = steps + numSteps;
+            Save();
             Debug.Log("PlayGameServices: " + achievementId + " at " + (steps + numSteps) + " steps");
         }
 
@@ -152,6 +187,7 @@ namespace Prime31
             if (!_signedIn)
                 return;
             unlockedAchievements.Add(achievementId);
+            Save();
             Debug.Log("PlayGameServices: " + achievementId + " unlocked");
         }
 
