@@ -1,5 +1,5 @@
-// The player's commands, one a line, as PLAN.md lists them: wait, key, drag, release, click, gui,
-// show, prefs, pause and resume, the other peers (peer) and rooms (room), and quit.
+// The player's commands, one a line: wait, key, drag, release, click, gui, show, prefs, pause and
+// resume, the other peers (peer) and rooms (room), and quit.
 using System;
 using System.Globalization;
 using System.Reflection;

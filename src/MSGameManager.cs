@@ -17,8 +17,8 @@ public class MSGameManager : MonoBehaviour
 
     static MSOnlinePlane _lastWinner;
     /// <summary>
-    /// A plane currently in Victory state wins over the stored value; the stored value is only
-    /// returned when no plane is in Victory.
+    /// A plane still in the game (Gaming) wins over the stored value; the stored value is only
+    /// returned when no plane is still in the game.
     /// </summary>
     public static MSOnlinePlane lastWinner
     {

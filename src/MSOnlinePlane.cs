@@ -473,13 +473,6 @@ public class MSOnlinePlane : MonoBehaviour
 		}
 	}
 
-	public static void ResetWinRounds ()
-	{
-		foreach (MSOnlinePlane plane in MSOnlinePlane.allPlanes) {
-			plane.totalWinCount = 0;
-		}
-	}
-
 	[RPC]
 	public void RPCSetReadyToPlay ()
 	{

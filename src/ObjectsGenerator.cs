@@ -38,7 +38,6 @@ public class ObjectsGenerator : MonoBehaviour
     int _onlineMaxBullets;
     float _bulletMultiplier = 1f;
     bool _isSingleGame;
-    bool _isDemoMode;
     float _nextLaserTime;
     float _nextBossTime;
 
@@ -54,11 +53,6 @@ public class ObjectsGenerator : MonoBehaviour
 
     void Update()
     {
-        if (_isDemoMode)
-        {
-            KeepBullets(MAX_BULLETS / 5, null);
-            return;
-        }
         if (GameManager.curState != State.Gaming || !GameManager.isGameStarted)
             return;
 
@@ -109,13 +103,10 @@ public class ObjectsGenerator : MonoBehaviour
     }
 
     /// <summary>
-    /// Demo mode keeps some bullets flying without a game; turning it off clears them.
+    /// Turning demo mode off clears the screen.
     /// </summary>
     public static void ToggleDemoMode(bool isOn)
     {
-        if (instance == null)
-            return;
-        instance._isDemoMode = isOn;
         if (!isOn)
             ClearScreen();
     }

@@ -261,7 +261,7 @@ public class OnlineGameController : MonoBehaviour
     }
 
 
-    static void ResetPlaneWinRounds()
+    public static void ResetPlaneWinRounds()
     {
         foreach (MSOnlinePlane plane in MSOnlinePlane.allPlanes)
         {
@@ -273,8 +273,8 @@ public class OnlineGameController : MonoBehaviour
     {
         get
         {
-            // A plane still LIVE counts as the winner; the stored value is used only when none is
-            // alive.
+            // A plane still in the game (Gaming) counts as the winner; the stored value is used only
+            // when none is.
             foreach (MSOnlinePlane plane in MSOnlinePlane.allPlanes)
             {
                 if (plane.myStats == PlaneStats.Gaming)

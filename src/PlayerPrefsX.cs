@@ -6,7 +6,7 @@ namespace CalriRio
 {
     /// <summary>
     /// Lists and dictionaries kept in PlayerPrefs, each as one JSON string under its key, such as
-    /// [1,2] or {"1":5}; a missing or unreadable key gives an empty one.
+    /// [1,2] or {"1":5}; a missing key gives an empty one.
     /// </summary>
     public static class PlayerPrefsX
     {
@@ -32,15 +32,9 @@ namespace CalriRio
 
         static T Get<T>(string key) where T : new()
         {
-            try
-            {
-                T value = JsonSerializer.Deserialize<T>(PlayerPrefs.GetString(key));
-                return value == null ? new T() : value;
-            }
-            catch (JsonException)
-            {
+            if (!PlayerPrefs.HasKey(key))
                 return new T();
-            }
+            return JsonSerializer.Deserialize<T>(PlayerPrefs.GetString(key)) ?? new T();
         }
     }
 }

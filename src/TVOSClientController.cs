@@ -1,20 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// The screen of a TVOS companion connection: the ship being flown, shown or hidden.
+/// The screen of a TVOS companion connection, which is not part of this build: what it is sent is
+/// not shown anywhere.
 /// </summary>
 public static class TVOSClientController
 {
-    public static Sprite shipSprite { get; private set; }
-    public static bool isShown { get; private set; }
-
     public static void SetShipSprite(Sprite sprite)
     {
-        shipSprite = sprite;
-    }
-
-    public static void Toggle(bool shown)
-    {
-        isShown = shown;
     }
 }

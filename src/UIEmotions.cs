@@ -10,7 +10,7 @@ public class UIEmotions : UIPanel<UIEmotions>
 
     public static Sprite GetEmotionSprite(int emotionId)
     {
-        if (_instance == null || emotionId < 0 || emotionId >= _instance.emotionSprites.Length)
+        if (_instance == null)
             return null;
         return _instance.emotionSprites[emotionId];
     }

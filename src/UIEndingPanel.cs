@@ -185,7 +185,7 @@ public class UIEndingPanel : NetworkBehaviour {
 
     public void HideFinalWinnerPage() {
         // Win round counts are reset when this page is dismissed.
-        MSOnlinePlane.ResetWinRounds();
+        OnlineGameController.ResetPlaneWinRounds();
 
         finalEndingPageGO.SetActive(false);
     }

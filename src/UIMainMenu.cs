@@ -18,8 +18,7 @@ public class UIMainMenu : MonoBehaviour
         if (_instance == null)
             return;
         _instance.gameObject.SetActive(true);
-        if (UIFrontpage.instance != null)
-            UIFrontpage.Show();
+        UIFrontpage.Show();
     }
 
     public static void DoStartGameClick()
@@ -36,8 +35,7 @@ public class UIMainMenu : MonoBehaviour
         if (_instance != null)
             _instance.gameObject.SetActive(false);
         UIMultiplayerMenu.Hide();
-        if (UIFrontpage.instance != null)
-            UIFrontpage.Toggle(false);
+        UIFrontpage.Toggle(false);
     }
 
     public void OnStartGameClick()

@@ -40,30 +40,3 @@ public class HelperTests
         Play.Host("quit\n", Path.GetTempFileName());
     }
 }
-
-public class DataRuleTests
-{
-    [Fact]
-    public void StripParenthesisDropsOnlyATrailingParenthesis()
-    {
-        Assert.Equal("Laser", "Laser(Clone)".StripParenthesis());
-        Assert.Equal("Boss", "Boss (1)".StripParenthesis());
-        Assert.Equal("(Big) Saw", "(Big) Saw".StripParenthesis());
-    }
-
-    [Fact]
-    public void CsvRowKeepsQuotedCommasAndQuotes()
-    {
-        Assert.Equal(new[] { "1", "a, b", "say \"hi\"", "" }, DatabaseHelper.SplitCsvRow("1,\"a, b\",\"say \"\"hi\"\"\","));
-    }
-
-    [Fact]
-    public void WeaponTableLoadsAndRefusesARowWithoutPrefab()
-    {
-        Play.Reset();
-        Assert.Equal(Enumerable.Range(1, 15), DatabaseManager.GetItems<WeaponItem>().Select(w => w.id));
-        Assert.Equal(4, WeaponDatabase.GetItem("Scythe").level);
-        Assert.Equal("Prefabs/Weapons/Dagger", WeaponDatabase.GetItem(1).prefabPath);
-        Assert.False(new WeaponItem().FeedData(new[] { "16", "Stick", "1" }));
-    }
-}

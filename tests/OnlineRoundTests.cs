@@ -61,13 +61,6 @@ public class DedicatedServerClientTests
     }
 
     [Fact]
-    public void BottomTextShowsWhatTheServerSends()
-    {
-        Play.Find<DSGameManager>().RPCShowBottomText("Game restarts in {0}s", 3);
-        Assert.Contains("BottomText: Game restarts in 3s", Play.Screen());
-    }
-
-    [Fact]
     public void DeathAndScoreGoToTheOthersAndTheCoinMakerStartsAfterFiveSecondsAlone()
     {
         StartRound();

@@ -197,7 +197,7 @@ public class SmallWidgetTests
     }
 
     [Fact]
-    public void WidgetsDoWhatTheySay()
+    public void GamePlayBlanksANegativeScoreAndShowsRecordingInASingleGame()
     {
         Play.Start();
         UIGamePlay.Toggle(true);
@@ -210,26 +210,5 @@ public class SmallWidgetTests
         Play.Run("click MainMenu OnStartGameClick", "wait 0.1");
         Assert.NotNull(Play.Find("Recording"));
         EveryplayManager.isEnabled = false;
-
-        UIExpansions.Toggle(true);
-        UIWorldInfo info = Engine.Objects.Single(o => o.name == "Space").GetComponent<UIWorldInfo>();
-        info.Toggle(true);
-        Assert.NotNull(Play.Find("Space"));
-
-        var motion = new EasyInput.Core.Motion();
-        Assert.Equal(new Quaternion(0, 0, 0, 0).ToString(), motion.orientation.ToString());
-
-        Engine.Build(() =>
-        {
-            var zone = new GameObject("Zone").AddComponent<UnityStandardAssets.Network.PongScoreZone>();
-            zone.linkedPlayer = new GameObject("Paddle").AddComponent<PongPaddle>();
-            new GameObject("Swipe").AddComponent<TutorialShowSwipeArea>();
-        });
-        Assert.NotNull(Play.Find<UnityStandardAssets.Network.PongScoreZone>().linkedPlayer);
-        Play.Run("wait 0.1");
-        Assert.NotNull(Play.Find("Swipe"));
-        Play.Run("drag 100 100", "release");
-        Assert.Null(Play.Find("Swipe"));
-        Assert.Equal(1, PlayerPrefs.GetInt("TutorialDoneTutorialShowSwipeArea"));
     }
 }

@@ -87,7 +87,6 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>

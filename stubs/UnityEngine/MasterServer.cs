@@ -23,7 +23,6 @@ namespace UnityEngine
         public int playerLimit;
         public string[] ip;
         public int port;
-        public bool passwordProtected;
         public string comment;
         public string guid;
         internal bool answers = true;

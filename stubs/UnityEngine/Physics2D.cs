@@ -83,7 +83,6 @@ namespace UnityEngine
     public struct JointMotor2D
     {
         public float motorSpeed;
-        public float maxMotorTorque;
     }
 
     public sealed class HingeJoint2D : Behaviour
