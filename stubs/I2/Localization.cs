@@ -39,9 +39,9 @@ namespace I2.Loc
                 Load();
                 if (_current == null)
                 {
+                    string kept = PlayerPrefs.GetString(PREF_LANGUAGE);
                     string system = GetSupportedLanguage(Application.systemLanguage.ToString());
-                    _current = _languages.Contains(PlayerPrefs.GetString(PREF_LANGUAGE)) ? PlayerPrefs.GetString(PREF_LANGUAGE)
-                        : string.IsNullOrEmpty(system) ? _languages[0] : system;
+                    _current = _languages.Contains(kept) ? kept : string.IsNullOrEmpty(system) ? _languages[0] : system;
                 }
                 return _current;
             }
