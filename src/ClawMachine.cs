@@ -25,16 +25,18 @@ public class ClawMachine : MonoBehaviour
 
     #region public
     /// <summary>
-    /// Read lazily from PlayerPrefs, with 0 meaning not loaded yet, so a stored 0 is read again on
-    /// each access.
+    /// On Time.time's scale. Read lazily from PlayerPrefs, with 0 meaning not loaded yet: the saved
+    /// UTC time (in ticks) becomes Time.time plus the seconds left, so the time that passed while
+    /// the game was closed counts.
     /// </summary>
     public static float nextFreeTime
     {
         get
         {
-            if (_nextFreeTime == 0f)
+            long savedTicks;
+            if (_nextFreeTime == 0f && long.TryParse(PlayerPrefs.GetString(NEXT_FREE_TIME), out savedTicks))
             {
-                _nextFreeTime = PlayerPrefs.GetFloat(NEXT_FREE_TIME);
+                _nextFreeTime = Time.time + (float)TimeSpan.FromTicks(savedTicks - DateTime.UtcNow.Ticks).TotalSeconds;
             }
             return _nextFreeTime;
         }
@@ -212,7 +214,7 @@ public class ClawMachine : MonoBehaviour
     void StartMachine()
     {
         // The delta grows with the saved play count: 15 min, then 60 min, then 6 h after that.
-        // Deltas are seconds added to Time.time, e.g. a third play at Time.time 100 stores 100 +
+        // Deltas are seconds added to Time.time, e.g. a third play at Time.time 100 gives 100 +
         // 21600 = 21700.
         if (Time.time > nextFreeTime)
         {
@@ -229,9 +231,9 @@ public class ClawMachine : MonoBehaviour
             {
                 _nextFreeTime = Time.time + DELTA;
             }
-            // The incremented count and the new time are both written to PlayerPrefs.
+            // The incremented count and the new time, as a UTC time, are both written to PlayerPrefs.
             PlayerPrefs.SetInt(TOTAL_FREE_GAME, ++totalFreeGame);
-            PlayerPrefs.SetFloat(NEXT_FREE_TIME, _nextFreeTime);
+            PlayerPrefs.SetString(NEXT_FREE_TIME, DateTime.UtcNow.AddSeconds(_nextFreeTime - Time.time).Ticks.ToString());
         }
         SetButtonLabelToGrab();
         // hanger prefab need to be enabled first if Play() instead of CrossFade() is used in this state.

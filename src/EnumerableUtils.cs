@@ -18,9 +18,12 @@ public static class EnumerableUtils {
 		return array;
 	}
 	public static System.Collections.Generic.List<T> Resize<T>(this System.Collections.Generic.List<T> list, int sz) where T : new() {
-		// One shared new T() fills every added slot, so reference types end up aliased to a single
-		// instance.
-		return list.Resize(sz, new T());
+		// Each added slot gets its own new T(), as in the array overload.
+		int old = list == null ? 0 : list.Count;
+		list = list.Resize(sz, default(T));
+		for (int i = old; i < sz; i++)
+			list[i] = new T();
+		return list;
 	}
 	public static System.Collections.Generic.List<T> Resize<T>(this System.Collections.Generic.List<T> list, int sz, T c) {
 		if (list == null) list = new System.Collections.Generic.List<T>();

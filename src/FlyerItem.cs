@@ -357,8 +357,7 @@ public class FlyerItemGroup
     }
 
     /// <summary>
-    /// Returns null only for an empty group. At least one member must be unowned, because with all
-    /// owned tmpDraw is empty and indexing it throws.
+    /// Returns null for an empty group or when every member is owned.
     /// </summary>
     public FlyerItem GetRandomUnownedItem()
     {
@@ -374,6 +373,9 @@ public class FlyerItemGroup
                 tmpDraw.Add(item);
             }
         }
+
+        if (tmpDraw.Count <= 0)
+            return null;
 
         int randomIndex = UnityEngine.Random.Range(0, tmpDraw.Count);
         return tmpDraw[randomIndex];

@@ -12,10 +12,9 @@ public class FlyerSkinManager
 	public static FlyerItem currentFlyerItem {
 		get {
 			// With nothing chosen, the first default-owned flyer is returned without being stored.
-			// First() throws when none matches, so the null check below is never reached that way.
 			if (_currentFlyerItem == null)
 			{
-				FlyerItem firstFlyer = _flyers.First(i => i.isOwnedOnDefault);
+				FlyerItem firstFlyer = _flyers.FirstOrDefault(i => i.isOwnedOnDefault);
 				if (firstFlyer == null)
 				{
 					Debug.LogError ("FlyerSkinManager:currentFlyerItem - Can't find defaultly owned flyer skin in csv colum \"Owned on Default\". retrun null.");

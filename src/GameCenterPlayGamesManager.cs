@@ -568,7 +568,7 @@ public class GameCenterPlayGamesManager : MonoBehaviour
 		}
 		for (int i = 0, imax = KEYS_COLLECTED_COINS.Length; i < imax; i++)
 		{
-			PlayGameServices.incrementAchievement(ACHIEVEMENT_IDS_COLLECTED_COINS[i], 1);
+			PlayGameServices.incrementAchievement(ACHIEVEMENT_IDS_COLLECTED_COINS[i], numCollectedCoins);
 		}
 	}
 

@@ -55,6 +55,7 @@ public class UICostLabel : UIIconLabel
 
 	public void Set(CurrencyItem currency)
 	{
+		_shopData = null;
 		_currency = currency;
 		Set();
 	}

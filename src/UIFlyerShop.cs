@@ -65,6 +65,7 @@ public class UIFlyerShop : UIShop
 			return false;
 		}
 
+		UIFlyerShopPage defaultPage = null;
 		for (int i = 0, count = items.Count; i < count; i++)
 		{
 			var item = items[i];
@@ -85,7 +86,7 @@ public class UIFlyerShop : UIShop
 					UIFlyerShopSlot slot = AddNewSlotOnPage(page.slotGridHolderGO, item.unlockKey == "KEY_CLAW" ? slotPrefab : slotPrefabBig);
 					slot.Init(item, this);
 					_uiSlotsDictByUnlockKey[item.unlockKey] = slot;
-					if (item.showThisOnDefault) _currentOpenPageIndex = _pages.IndexOf(page);
+					if (item.showThisOnDefault) defaultPage = page;
 
 #if UNITY_TVOS
 					TogglePage(page, true);
@@ -114,7 +115,7 @@ public class UIFlyerShop : UIShop
 					slot.Init(item, this);
 					_pages.Add(page);
 					_uiSlotsDictByUnlockKey.Add(item.unlockKey, slot);
-					if (item.showThisOnDefault) _currentOpenPageIndex = _pages.IndexOf(page);
+					if (item.showThisOnDefault) defaultPage = page;
 #if UNITY_TVOS
 					TogglePage(page, true);
 #else
@@ -130,7 +131,7 @@ public class UIFlyerShop : UIShop
 					UIFlyerShopSlot slot = AddNewSlotOnPage(page.slotGridHolderGO, slotPrefab);
 					slot.Init(item, this);
 					_uiSlotsDictByRank[item.rank] = slot;
-					if (item.showThisOnDefault) _currentOpenPageIndex = _pages.IndexOf(page);
+					if (item.showThisOnDefault) defaultPage = page;
 
 #if UNITY_TVOS
 					TogglePage(page, true);
@@ -159,7 +160,7 @@ public class UIFlyerShop : UIShop
 					slot.Init(item, this);
 					_pages.Add(page);
 					_uiSlotsDictByRank.Add(item.rank, slot);
-					if (item.showThisOnDefault) _currentOpenPageIndex = _pages.IndexOf(page);
+					if (item.showThisOnDefault) defaultPage = page;
 #if UNITY_TVOS
 					TogglePage(page, true);
 #else
@@ -170,6 +171,7 @@ public class UIFlyerShop : UIShop
 		}
 
 		SortPages();
+		if (defaultPage != null) _currentOpenPageIndex = _pages.IndexOf(defaultPage);
 
 		TogglePage(_currentOpenPageIndex, true);
 		ToggleRedeemButton(false);
@@ -316,7 +318,7 @@ public class UIFlyerShop : UIShop
 			return;
 		}
 
-		if (index > _pages.Count)
+		if (index >= _pages.Count)
 		{
 			Debug.LogError("UIFlyerShop:TogglePage - Index is over range. Given index is " + index + ". Page count is " +
 			               _pages.Count);
@@ -385,7 +387,7 @@ public class UIFlyerShop : UIShop
 
 	public void OnRedeemButtonClick()
 	{
-		if (UIFlyerShopSlot.selectedSlot == null)
+		if (UIFlyerShopSlot.selectedSlot == null || currentFlyerItemGroup == null)
 		{
 			return;
 		}

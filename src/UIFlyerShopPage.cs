@@ -226,7 +226,7 @@ public class UIFlyerShopPage : MonoBehaviour
 				}
 				if (i == slots.Length - 1)
 				{
-					haveAllSlotsUnlocked = true;
+					haveAllSlotsUnlocked = System.Array.TrueForAll(slots, s => s.hasItemOwned);
 				}
 			}
 		}		

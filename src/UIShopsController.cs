@@ -160,7 +160,8 @@ public class UIShopsController : MonoBehaviour {
 	/// </summary>
 	public bool HideShopByType(ShopType shopType) {
 		if (_shopDict.ContainsKey(shopType)) {
-			bool canHide = _shopDict[shopType].canHide;
+			// Only the shop that is shown can be hidden.
+			bool canHide = _shopDict[shopType].canHide && _shopDict[shopType] == _currentShop;
 
 			if (canHide) {
 				// _currentShop is cleared before the controller is deactivated, so a stale

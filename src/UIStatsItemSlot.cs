@@ -4,7 +4,7 @@ public class UIStatsItemSlot : MonoBehaviour {
 
 	public int slotID;
 
-	private string _text = string.Empty;
+	private string _text = null;
 
 	private StatsItem _statItem;
 	[SerializeField]
@@ -27,7 +27,7 @@ public class UIStatsItemSlot : MonoBehaviour {
 
 		// The label's starting text is captured once as a prefix, so each update replaces only the
 		// value, e.g. "Kills: " + 5 gives "Kills: 5".
-		if (string.IsNullOrEmpty(_text)) {
+		if (_text == null) {
 			_text = _myLabel.text;
 		}
 

@@ -16,17 +16,15 @@ public class UmengManager: MonoBehaviour
 	}
 	
 	/// <summary>
-	/// No pause argument is taken, so the state is tracked by flipping isPause. The first call
-	/// reports pause and the next reports resume.
+	/// The engine tells whether the app is pausing or resuming, and that is reported.
 	/// </summary>
-	void OnApplicationPause() {
+	void OnApplicationPause(bool pauseStatus) {
+		isPause = pauseStatus;
 		if (isPause) {
 			Umeng.Analytics.onPause();
 		} else {
 			Umeng.Analytics.onResume(Umeng.Analytics.AppKey, Umeng.Analytics.ChannelId);
 		} 
-		
-		isPause = !isPause;
 	}
 	void OnApplicationQuit() {
 		Umeng.Analytics.onKillProcess();

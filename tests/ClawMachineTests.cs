@@ -44,7 +44,7 @@ public class ClawMachineTests
         Assert.Contains("GameAnalytics: SpendCoins:ClawMachine = 25", Engine.log);
         Assert.Contains("GameAnalytics: ClawMachine:Play = 975", Engine.log);
         Assert.True(Play.Find("Hanger").GetComponent<Animation>().IsPlaying("hanger_hover"));
-        Assert.Equal(900f, PlayerPrefs.GetFloat("NEXT_FREE_TIME") - Time.time, 1);
+        Assert.Equal(900f, ClawMachine.nextFreeTime - Time.time, 1);
         Assert.Contains("Timer: Prize Reset in: 00:14:59", Play.Screen());
 
         int gifts = 0, misses = 0;
@@ -89,6 +89,16 @@ public class ClawMachineTests
         Assert.NotNull(Play.Find("ClawMachineNew"));
         Play.Run("click Buttons ShowClawMachine", "click ClawMachine ClawButtonPressed");
         Assert.Equal(2, PlayerPrefs.GetInt("TOTAL_FREE_GAME"));
-        Assert.Equal(3600f, PlayerPrefs.GetFloat("NEXT_FREE_TIME") - Time.time, 1);
+        Assert.Equal(3600f, ClawMachine.nextFreeTime - Time.time, 1);
+
+        // A restart reads the saved time back: the wait left is the same, not the last run's
+        // Time.time longer.
+        string prefs = System.IO.Path.GetTempFileName();
+        PlayerPrefs.Save(prefs);
+        Play.Reset();
+        PlayerPrefs.Load(prefs);
+        Play.Load();
+        Play.Run("click Buttons ShowClawMachine");
+        Assert.Contains("Timer: Prize Reset in: 00:59:5", Play.Screen());
     }
 }

@@ -44,6 +44,7 @@ public class FlyerDatabaseTests
         members[1].GetThisSkin();
         Assert.Equal(2, group.ownedCount);
         Assert.True(group.ownedAll);
+        Assert.Null(FlyerDatabase.GetRandomUnownedItemFromGroup(25));
 
         FlyerItem clawShip = DatabaseManager.GetItems<FlyerItem>().First(i => i.unlockKey == "KEY_CLAW");
         clawShip.GetThisSkin();

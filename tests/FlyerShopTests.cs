@@ -35,6 +35,26 @@ public class FlyerShopTests
     }
 
     [Fact]
+    public void TheShipShownOnDefaultOpensItsPageWhateverTheRowOrder()
+    {
+        var items = DatabaseManager.GetItems<FlyerItem>();
+        var keyRows = items.Where(i => i.unlockKey == "KEY_LIKE" || i.unlockKey == "KEY_RATE").ToList();
+        items.RemoveAll(keyRows.Contains);
+        items.AddRange(keyRows);
+        try
+        {
+            Play.Start();
+            Play.Run("click Buttons ShopFlyerShop");
+            Assert.Equal("FlyerShopPage(Clone)15", PageName());
+        }
+        finally
+        {
+            items.RemoveAll(keyRows.Contains);
+            items.InsertRange(0, keyRows);
+        }
+    }
+
+    [Fact]
     public void RedeemingWithATicketGrantsTheShipAndSpendsTheTicket()
     {
         Play.Run("click FlyerShop NextButtonOnClick");

@@ -90,7 +90,7 @@ public class LeaderboardTests
         GameCenterPlayGamesManager.ReportRecordedVideosAchievements(1);
         GameCenterPlayGamesManager.ReportCollectedCoinsAchievements(10);
         Assert.Equal(new[] { "ACHIEVEMENT_ID_RECORDED_VIDEOS_01", "ACHIEVEMENT_ID_SURVIVED_SECONDS_01" }, PlayGameServices.unlockedAchievements.OrderBy(a => a));
-        Assert.Equal(1, PlayGameServices.achievementSteps["ACHIEVEMENT_ID_COLLECTED_COINS_04"]);
+        Assert.Equal(10, PlayGameServices.achievementSteps["ACHIEVEMENT_ID_COLLECTED_COINS_04"]);
     }
 }
 
