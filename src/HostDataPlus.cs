@@ -23,7 +23,7 @@ public class HostDataPlus
 
     public void PingHost()
     {
-        _ping = new Ping(string.Join(string.Empty, myHostData.ip));
+        _ping = new Ping(myHostData.ip[0]);
     }
 
     public void SetLatency()

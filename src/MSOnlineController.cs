@@ -50,6 +50,8 @@ public class MSOnlineController : MonoBehaviour
 
     Vector2 calHitForce = Vector2.zero;
 
+    Coroutine _hitCoroutine;
+
     public float smooth = 30f;
 
     public float speed = 30f;
@@ -195,7 +197,12 @@ public class MSOnlineController : MonoBehaviour
         {
             isHittedShip = true;
             calHitForce = Vector2.zero;
-            StartCoroutine(OneSecHit());
+            // A new hit restarts the timer, so an earlier hit's timer cannot cut it short.
+            if (_hitCoroutine != null)
+            {
+                StopCoroutine(_hitCoroutine);
+            }
+            _hitCoroutine = StartCoroutine(OneSecHit());
 
             if (hitEffect != null)
             {

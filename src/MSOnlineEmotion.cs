@@ -10,9 +10,9 @@ public class MSOnlineEmotion : MonoBehaviour
 
     public void ShowEmotion(int emotionId)
     {
-        // A headless server has no one to show bubbles to; a host that is also a client still
+        // The dedicated server has no one to show bubbles to; a player who hosts the match still
         // shows them.
-        if (Network.isServer && !Network.isClient)
+        if (Network.isServer && DedicateServer.instance != null)
         {
             return;
         }

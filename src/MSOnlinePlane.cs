@@ -413,6 +413,7 @@ public class MSOnlinePlane : MonoBehaviour
 
 	public void ResetAllPlanePos ()
 	{
+		MSOnlinePlane.CleanAllPlaneList ();
 		foreach (MSOnlinePlane plane in MSOnlinePlane.allPlanes) {
 			plane.ResetPosition ();
 		}

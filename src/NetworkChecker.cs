@@ -80,7 +80,10 @@ public class NetworkChecker : MonoBehaviour
 			
 			yield return StartCoroutine(CheckInternet());
 			
-			lastSucceedTime = Time.unscaledTime;
+			if (isConnectedToInternet)
+			{
+				lastSucceedTime = Time.unscaledTime;
+			}
 			locked = false;
 		}
 	}
@@ -122,6 +125,7 @@ public class NetworkChecker : MonoBehaviour
 					disconnectedInternetEvent.fire();
 				}
 
+				www.Dispose();
 				yield break;
 			}
 
@@ -162,6 +166,7 @@ public class NetworkChecker : MonoBehaviour
 		{
 			isConnectedToInternet = false;
 		}
+		www.Dispose();
 
 		if (isConnectedToInternet)
 		{

@@ -21,8 +21,8 @@ public class OnlineEventGen : NetworkBehaviour
         if (Time.time > nextEventTime)
         {
             // The int overload of Random.Range excludes its upper bound, so with bossCount of 5
-            // the ids are 0 to 3.
-            int eventId = Random.Range(0, ObjectsGenerator.instance.bossCount - 1);
+            // the ids are 0 to 4.
+            int eventId = Random.Range(0, ObjectsGenerator.instance.bossCount);
             
             // TVOS(Local) 연결 시 서버(모바일)에서 직접 실행 유도
             if (LobbyManager.isTVOSConnection)

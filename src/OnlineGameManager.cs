@@ -233,6 +233,8 @@ public class OnlineGameManager : MonoBehaviour
 				yield return null;
 				arr = MasterServer.PollHostList ();
 			}
+			// A list that has not come by now is given up, so a later quit disconnects again.
+			_isRequestingHostList = false;
 			int numFailed = 0;
 			bool isAllRoomFull = false;
 			if (arr.Length > 0) {
@@ -279,10 +281,8 @@ public class OnlineGameManager : MonoBehaviour
 							_enableStartServerOnFailedConnect = true;
 							_isConnecting = true;
 							_isConnectionSucceed = false;
-							// Only TimeOutCoroutine clears _isConnecting, so even a successful
-							// join waits here until the timeout coroutine ends or is stopped; a
-							// stopped timeout leaves this loop running, and the coroutine just
-							// stays suspended.
+							// OnConnectedToServer or TimeOutCoroutine clears _isConnecting and
+							// so releases this loop.
 							while (_isConnecting) {
 								yield return null;
 							}
@@ -391,6 +391,7 @@ public class OnlineGameManager : MonoBehaviour
 		UICancelConnect.Hide ();
 		UIMiddleText.DoHide ();
 		_isConnectionSucceed = true;
+		_isConnecting = false;
 		if (_connectingTimeOutCoroutine != null) {
 			StopCoroutine (_connectingTimeOutCoroutine);
 		}
@@ -516,7 +517,8 @@ public class OnlineGameManager : MonoBehaviour
 		if (Network.isServer) {
 			Network.maxConnections = -1;
 			// Network.Disconnect is skipped while a host list request is pending;
-			// _isRequestingHostList is cleared only by HostListReceived in OnMasterServerEvent.
+			// _isRequestingHostList is cleared by HostListReceived in OnMasterServerEvent or when
+			// the quick match stops waiting for the list.
 			if (!_isRequestingHostList) {
 				Network.Disconnect ();
 			}

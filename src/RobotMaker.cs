@@ -106,14 +106,14 @@ public class RobotMaker : MonoBehaviour {
 
 			foreach (GameObject go in instance.allRobots) {
 				RobotPlaneController curRobotController = go.GetComponent<RobotPlaneController> ();
-				// The first robot is taken as the candidate without checking whether it is armed
-				// or its distance. Later robots replace it only if they are unarmed and closer.
-				if (robotController == null) {
+				// The first unarmed robot in play is the candidate. Later ones replace it only if
+				// they are unarmed, in play and closer.
+				if (robotController == null && curRobotController != null && !curRobotController.isWeaponEquipped && curRobotController.isGaming) {
 					robotController = curRobotController;
 					continue;
 				}
 
-				if (curRobotController != null && !curRobotController.isWeaponEquipped) {
+				if (curRobotController != null && !curRobotController.isWeaponEquipped && curRobotController.isGaming) {
 					if (Vector3.Distance (curRobotController.transform.position, weaponLootTran.position)
 						< Vector3.Distance (robotController.transform.position, weaponLootTran.position))
 					{

@@ -34,6 +34,7 @@ public class RobotPlaneController : MonoBehaviour {
 	private bool isHittedShip = false;
 	public Vector2 hitForce;
 	private Vector2 calHitForce = Vector2.zero;
+	private Coroutine _hitCoroutine;
 
 	private Transform _myTF;
 	private Rigidbody2D _myRB;
@@ -159,7 +160,11 @@ public class RobotPlaneController : MonoBehaviour {
 			isHittedShip = true;
 			calHitForce = Vector2.zero;
 
-			StartCoroutine (OneSecHit ());
+			// A new hit restarts the timer, so an earlier hit's timer cannot cut it short.
+			if (_hitCoroutine != null) {
+				StopCoroutine (_hitCoroutine);
+			}
+			_hitCoroutine = StartCoroutine (OneSecHit ());
 
 			if(hitEffect != null)
 			{

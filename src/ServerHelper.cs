@@ -28,7 +28,7 @@ public class ServerHelper
 				{
 					break;
 				}
-				list.Add(ht[i.ToString()].ToString());
+				list.Add(string.Empty + ht[i.ToString()]);
 			}
 		}
 		catch
@@ -92,7 +92,7 @@ public class ServerHelper
 	
 	public static string GetOrderChecksumRaw(Hashtable ht)
 	{
-		return GetChecksumRaw(GetStringArray(ht));
+		return GetChecksumRaw(GetOrderedStringArray(ht));
 	}
 
 	public static string GetOrderedChecksumRawWithKeys(Hashtable ht, params string[] keys)

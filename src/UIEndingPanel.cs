@@ -108,6 +108,7 @@ public class UIEndingPanel : NetworkBehaviour {
 
         if (playerList == null || playerList.Count <= 0 || winnerPlayer == null) {
             Debug.LogError("UIEndingPanel:ShowEndingPanel - playerList is null or empty");
+            return;
         }
 
         roundEndingPageGO.SetActive(true);

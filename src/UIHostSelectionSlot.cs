@@ -30,12 +30,8 @@ public class UIHostSelectionSlot : MonoBehaviour {
     }
 
     IEnumerator SetLatencyCoroutine() {
-        string ip = string.Empty;
-
-        // The address parts are joined with no separator.
-        for (int i = 0; i < _myHostData.ip.Length; i++) {
-            ip += _myHostData.ip[i];
-        }
+        // A host behind address translation lists more than one address; the first is pinged.
+        string ip = _myHostData.ip[0];
 
         Ping ping = new Ping(ip);
         float startTime = Time.time;

@@ -218,6 +218,15 @@ public class OwnServerRoundTests
     }
 
     [Fact]
+    public void TheHostSeesItsPlayersEmotesAndItsOwn()
+    {
+        Play.Run("peer join Bob", "wait 0.1", "peer rpc Bob Bob RPCShowEmotion 2");
+        Assert.Contains("Bob/Emotion: <emotion2>", Play.Screen());
+        _plane.msEmotion.RPCShowEmotion(1);
+        Assert.Contains(_plane.name + "/Emotion: <emotion1>", Play.Screen());
+    }
+
+    [Fact]
     public void WithTwoPlanesTheRoundRunsTheNetworkedSpawner()
     {
         StartWithBob();

@@ -140,7 +140,7 @@ public class UNetGeneratorTests
         Assert.InRange(Bullets() - before, 14, 15);
         Play.Run("wait 4.5");
         Assert.Single(Engine.Objects, o => o.GetComponent<KillerScript>()?.killerId > 1 && o.name.EndsWith("(Clone)") && o.name != "Laser(Clone)");
-        Assert.True(ObjectsGenerator.instance.bossCount - 2 >= Engine.Objects.First(o => o.GetComponent<KillerScript>()?.killerId > 1).GetComponent<KillerScript>().killerId - 2);
+        Assert.True(ObjectsGenerator.instance.bossCount - 1 >= Engine.Objects.First(o => o.GetComponent<KillerScript>()?.killerId > 1).GetComponent<KillerScript>().killerId - 2);
 
         LobbyManager.isTVOSConnection = true;
         Play.Run("wait 0.4");
@@ -148,6 +148,13 @@ public class UNetGeneratorTests
         Play.Run("wait 0.1");
         LobbyManager.isTVOSConnection = false;
         Assert.InRange(Bullets() - before, 14, 15);
+        var bosses = new HashSet<string>();
+        for (int i = 0; i < 20; i++)
+        {
+            Play.Run("wait 7");
+            bosses.UnionWith(Engine.Objects.Where(o => o.GetComponent<KillerScript>()?.killerId > 1 && o.name.EndsWith("(Clone)")).Select(o => o.name));
+        }
+        Assert.Contains("EyeBall(Clone)", bosses);
         spawner.DestroyEnemyGenGO();
         Play.Run("wait 0.1");
         Assert.Null(Play.Find("BulletGen(Clone)"));

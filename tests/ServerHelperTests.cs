@@ -29,6 +29,7 @@ public class ServerHelperTests
         Assert.Equal(2, ServerHelper.GetOrderedHashtableArray(reply).Length);
         Hashtable names = ServerHelper.GetHashtable("{\"0\":\"x\",\"1\":\"y\",\"2\":\"z\"}");
         Assert.Equal(new[] { "x", "y", "z" }, ServerHelper.GetOrderedStringArray(names));
+        Assert.Equal("x|y|z|", ServerHelper.GetOrderChecksumRaw(names));
     }
 
     [Fact]

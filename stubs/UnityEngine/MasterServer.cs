@@ -100,7 +100,7 @@ namespace UnityEngine
 
         public Ping(string address)
         {
-            _room = MasterServer.rooms.Find(r => r.ip != null && string.Join(string.Empty, r.ip) == address);
+            _room = MasterServer.rooms.Find(r => r.ip != null && System.Array.IndexOf(r.ip, address) >= 0);
             _start = Engine.time;
         }
 

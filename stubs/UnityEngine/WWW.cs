@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task _request;
@@ -54,6 +54,11 @@ namespace UnityEngine
         public string error
         {
             get { return isDone ? _error : null; }
+        }
+
+        /// <summary>Lets the request go; the stand-in holds nothing to free.</summary>
+        public void Dispose()
+        {
         }
 
         public static string EscapeURL(string s)
