@@ -260,11 +260,11 @@ public class MSOnlinePlane : MonoBehaviour
 					}
 				} else {
 					if (plane.myStats == PlaneStats.Gaming) {
-						Vector2 planeForce = new Vector2 (transform.position.x - tr.position.x, transform.position.y - tr.position.y);
-						planeForce *= 0.6f;
-						msController.AddHitForce (planeForce);
-						Vector3 myForce = -1.0f * planeForce;
-						plane._myNV.RPC ("RPCAddHitForce", RPCMode.Others, myForce);
+						Vector2 myForce = new Vector2 (transform.position.x - tr.position.x, transform.position.y - tr.position.y);
+						myForce *= 0.6f;
+						msController.AddHitForce (myForce);
+						Vector3 planeForce = -1.0f * myForce;
+						plane._myNV.RPC ("RPCAddHitForce", RPCMode.Others, planeForce);
 					}
 				}
 			}
