@@ -110,8 +110,7 @@ public class UIFlyerShop : UIShop
 					page.Init(item.rank, item.unlockKey, item.description, this);
 					_pageGODictByUnlockKey.Add(item.unlockKey, newPage);
 
-					var newSlotGO = AddNewSlotOnPage(page.slotGridHolderGO, item.unlockKey == "KEY_CLAW" ? slotPrefab : slotPrefabBig);
-					var slot = newSlotGO.GetComponent<UIFlyerShopSlot>();
+					UIFlyerShopSlot slot = AddNewSlotOnPage(page.slotGridHolderGO, item.unlockKey == "KEY_CLAW" ? slotPrefab : slotPrefabBig);
 					slot.Init(item, this);
 					_pages.Add(page);
 					_uiSlotsDictByUnlockKey.Add(item.unlockKey, slot);
@@ -154,9 +153,8 @@ public class UIFlyerShop : UIShop
 					var page = newPage.GetComponent<UIFlyerShopPage>();
 
 					_pageGoDictByRank.Add(item.rank, newPage);
-					var newSlotGO = AddNewSlotOnPage(page.slotGridHolderGO, slotPrefab);
+					UIFlyerShopSlot slot = AddNewSlotOnPage(page.slotGridHolderGO, slotPrefab);
 					page.Init(item.rank, item.unlockKey, item.description, this);
-					var slot = newSlotGO.GetComponent<UIFlyerShopSlot>();
 					slot.Init(item, this);
 					_pages.Add(page);
 					_uiSlotsDictByRank.Add(item.rank, slot);
