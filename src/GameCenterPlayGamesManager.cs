@@ -140,10 +140,10 @@ public class GameCenterPlayGamesManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Despite its name this only reads the all-time flag, returning false for a world index past
-	/// the array instead of throwing.
+	/// Reads only the all-time flag, returning false for a world index past the array instead of
+	/// throwing.
 	/// </summary>
-	static bool SetLeaderboardRetrived(World w)
+	static bool GetLeaderboardRetrived(World w)
 	{
 		if ((int)w >= _isAllTimeLeaderboardRetrivedArray.Length) {
 			return false;
@@ -466,7 +466,7 @@ public class GameCenterPlayGamesManager : MonoBehaviour
 		if (!PlayGameServices.isSignedIn ()) {
 			SetCachedScore (world, score);
 		}
-		PlayGameServices.submitScore(GetLeaderboardId(world), (long)score, string.Empty);
+		PlayGameServices.submitScore(GetLeaderboardId(world), score, string.Empty);
 	}
 
 	public static void ReportCoinsScore(long score) 
